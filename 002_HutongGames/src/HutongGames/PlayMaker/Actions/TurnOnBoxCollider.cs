@@ -1,0 +1,41 @@
+namespace HutongGames.PlayMaker.Actions
+{
+	[ActionCategory(ActionCategory.GameObject)]
+	public class TurnOnBoxCollider : FsmStateAction
+	{
+		public FsmOwnerDefault target;
+
+		public FsmBool enabledValue;
+		public FsmBool triggerValue;
+		[Tooltip("Repeat this action every frame. Useful if Activate changes over time.")]
+		public bool everyFrame;
+		
+		public override void Reset()
+		{
+			target = null;
+			enabledValue = true;
+			triggerValue = false;
+		}
+
+		public override void OnEnter()
+		{
+			// Never calls Finish, so OnUpdate re-applies both flags every frame.
+			SetBool();
+		}
+
+		public override void OnUpdate()
+		{
+			SetBool();
+		}
+
+		private void SetBool()
+		{
+			var go = Fsm.GetOwnerDefaultTarget(target);
+			// Works on the first Collider found, of any shape.
+			var boxCollider = go.GetComponent<UnityEngine.Collider>();
+
+			boxCollider.enabled = enabledValue.Value;
+			boxCollider.isTrigger = triggerValue.Value;
+		}
+	}
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Adds nothing; behaves exactly like Teleport3Enemies.
+/// </summary>
+public class TeleportHero : Teleport3Enemies
+{ }
