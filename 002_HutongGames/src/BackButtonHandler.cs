@@ -68,7 +68,7 @@ public class BackButtonHandler : MonoBehaviour
     {
         if (onBackClicked != null)
         {
-            onBackClicked();
+            onBackClicked.Invoke();
         }
     }
 }

@@ -31,7 +31,7 @@ public class LocalizeBasedOnInputType : MonoBehaviour {
                 text = LocalizationManager.GetTermTranslation(touchHoldTerm);
             }
         }
-        else if(PlayerInput.ControlType == PlayerInput.EControlType.Mouse) {
+        else if(PlayerInput.ControlType == PlayerInput.EControlType.Pointer) {
             if(PlayerInput.GetBaseInput() == PlayerInput.EInputType.MouseDrag) {
                 text = LocalizationManager.GetTermTranslation(mouseDragTerm);
             }

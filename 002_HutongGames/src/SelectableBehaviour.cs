@@ -36,7 +36,7 @@ public class SelectableBehaviour : MonoBehaviour, IPointerEnterHandler, IPointer
     {
         // Clears selection on mouse exit only, so gamepad selection persists when the pointer
         // moves.
-        if (PlayerInput.ControlType == PlayerInput.EControlType.Mouse &&
+        if (PlayerInput.ControlType == PlayerInput.EControlType.Pointer &&
             EventSystem.current.currentSelectedGameObject == gameObject)
         {
             EventSystem.current.SetSelectedGameObject(null);
@@ -45,7 +45,7 @@ public class SelectableBehaviour : MonoBehaviour, IPointerEnterHandler, IPointer
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        if (PlayerInput.ControlType == PlayerInput.EControlType.Mouse &&
+        if (PlayerInput.ControlType == PlayerInput.EControlType.Pointer &&
             EventSystem.current.currentSelectedGameObject != gameObject)
         {
             if (selectable is Button)

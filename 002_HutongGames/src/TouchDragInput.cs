@@ -233,6 +233,6 @@ public class TouchDragInput : PlayerInputModule
 
         // If pointer is inside NavMesh, show clicking effect
         if (Vector3.SqrMagnitude(Hero.transform.position - position) > 0.1f)
-            Instantiate(clickEffectPrefab, position, Quaternion.identity);
+            Object.Instantiate(clickEffectPrefab, position, Quaternion.identity);
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// One achievement that a stats service tracks.
+/// </summary>
+public class Achievement
+{
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Game actions that GameInput maps to named buttons.
+/// </summary>
+public enum InputAction
+{
+	Throw,
+	Back,
+	Inventory,
+	Interact
+}
