@@ -68,6 +68,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => go.GetComponentsInChildren(t, includeInactive);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => go.GetComponentsInChildren(includeInactive, result);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string m, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, value, o);
@@ -150,6 +151,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => Descendants(includeInactive).SelectMany(g => g.GetComponents(t)).ToArray();
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
         public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
         public T[] GetComponentsInParent<T>(bool includeInactive = false)
         {
