@@ -1,9 +1,6 @@
 // Lead's temporary placeholders until the owning helper's file lands; each owner deletes its own line.
 namespace UnityEngine
 {
-    // physics: delete this line when stubs/UnityEngine/Physics.cs defines Physics
-    public static class Physics { internal static void ProcessTriggers() { } }
-
     // render: delete this line when stubs/UnityEngine/Rendering.cs defines Texture2D
     public class Texture2D : Object { }
 }
