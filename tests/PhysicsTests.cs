@@ -48,13 +48,14 @@ public class PhysicsTests : EngineTest
         GameEventBroadcaster.EventBroadcasted += h;
         try
         {
-            var zone = Obj("Zone", Vector3.zero);
-            var box = zone.AddComponent<BoxCollider>();
+            var zone = Make("Zone", null, typeof(BoxCollider), typeof(BroadcastGameEvent));
+            var box = zone.GetComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = new Vector3(2, 2, 2);
-            var b = zone.AddComponent<BroadcastGameEvent>();
+            var b = zone.GetComponent<BroadcastGameEvent>();
             Engine.SetField(b, "Method", BroadcastGameEvent.BroadcastMethod.OnTriggerEnter);
             Engine.SetField(b, "GameEvent", ev);
+            zone.SetActive(true);
             var player = Obj("Player", new Vector3(5, 0, 0), "Player");
             player.AddComponent<CapsuleCollider>();
             player.AddComponent<Rigidbody>();
