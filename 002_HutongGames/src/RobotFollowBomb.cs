@@ -50,7 +50,7 @@ public class RobotFollowBomb : MonoBehaviour, IOnTeleportedListener
         }
     }
 
-    [Tooltip("Moze byc null - wtedy nie wysylany jest zaden event.")]
+    [UnityEngine.Tooltip("Moze byc null - wtedy nie wysylany jest zaden event.")]
     public GameEvent KilledByPortalBombEvent;
 
     private const float BombMemoryTime = 5;
