@@ -75,9 +75,10 @@ public class ScreenTests : EngineTest
         foreach (var e in transitions) { f.Fsm.AddState(e); f.Fsm.AddGlobalTransition(e, e); }
         return f;
     }
-    /// <summary>The hero as the level holds it: its helpers, the "Go or Throw" FSM, PlayerInput.</summary>
+    /// <summary>The hero as the level holds it (helpers, "Go or Throw" FSM, PlayerInput), and the main camera.</summary>
     static PlayerInput Player()
     {
+        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; On(cam);
         var p = Make("Player");
         p.tag = "Player";
         foreach (var n in new[] { "HeroR", "Helpers", "LightRed" }) On(Make(n, p.transform));
@@ -433,5 +434,140 @@ public class ScreenTests : EngineTest
         Button("Inventory");
         Assert.True(fadeOut.enabled);
         Assert.Equal("close", C<AudioSource>(GameObject.Find("OpenBagClip")).clip.name);
+    }
+
+    // ---- U6 cheats ----
+
+    static readonly KeyCode[] Unlock = { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.B, KeyCode.A };
+
+    [Fact]
+    public void U6_DebugShortcuts_UnlockBySequence_ThenSpeedKeysMuteKeysAndFinishLevel()
+    {
+        var mixer = NewMixer();
+        Sound(mixer);
+        Obj("Scene");
+        Input0();
+        var ctr = Obj("Controllers", null, typeof(TimeController), typeof(DebugShortcuts));
+        var start = Fsm(Obj("Game"), "Start", true, "SceneEnd");
+        Engine.RunFrame();
+
+        Key(KeyCode.F3);
+        Assert.Equal(1f, Time.timeScale);
+        foreach (var k in Unlock) Key(k);
+        Assert.True(DebugShortcuts.DebugModeEnabled);
+        Assert.Contains(GUI.drawnThisFrame, d => d.kind == "TextField" && d.text.StartsWith("CHEAT MODE ENABLED!"));
+        Frames(2.1f);
+        Assert.Empty(GUI.drawnThisFrame);
+
+        Key(KeyCode.F3);
+        Assert.Equal(2f, Time.timeScale);
+        Key(KeyCode.M);
+        Assert.Equal(-80f, Mixer(mixer, "MusicVolume"));
+        Key(KeyCode.M);
+        Assert.Equal(0f, Mixer(mixer, "MusicVolume"));
+        Key(KeyCode.S);
+        Assert.Equal(-80f, Mixer(mixer, "SfxVolume"));
+        C<TimeController>(ctr).SetPause(true);
+        Key(KeyCode.F5);
+        Assert.Equal("SceneEnd", start.ActiveStateName);
+        Assert.Equal(2f, Time.timeScale);
+    }
+
+    [Fact]
+    public void U6_DebugShortcuts_FiveFingersHeldTenSeconds_UnlockWithToast()
+    {
+        Application.SetPlatform(RuntimePlatform.Android, true);
+        Obj("Scene");
+        Obj("Cheats", null, typeof(TimeController), typeof(DebugShortcuts));
+        Touch[] Fingers(int n) => Enumerable.Range(0, n).Select(i => new Touch(i, new Vector2(100 * i, 100), TouchPhase.Stationary)).ToArray();
+        Input.SetTouches(Fingers(5));
+        Frames(9f);
+        Input.SetTouches(Fingers(4));
+        Engine.RunFrame();
+        Input.SetTouches(Fingers(5));
+        Frames(9f);
+        Assert.False(DebugShortcuts.DebugModeEnabled);
+        Frames(1.2f);
+        Assert.True(DebugShortcuts.DebugModeEnabled);
+        Assert.Contains(GUI.drawnThisFrame, d => d.text.StartsWith("DEBUG MODE ENABLED"));
+    }
+
+    // ---- U7 zoom ----
+
+    [Fact]
+    public void U7_ScrollPastThresholdTogglesGlobalZoom_StopsHero_ZoomableScalesAndPans()
+    {
+        var zoom = PlayMakerGlobals.Instance.Variables.GetFsmBool("Zoom");
+        Events();
+        Input0();
+        var player = Player();
+        var g = Make("Zoom", null, typeof(AudioSource), typeof(CameraZoomController));
+        C<AudioSource>(g).clip = Clip("zoom", 1);
+        Engine.SetField(C<CameraZoomController>(g), "zoomSoundSource", C<AudioSource>(g));
+        On(g);
+        var map = Make("Map", null, typeof(RectTransform), typeof(ZoomableObject));
+        C<RectTransform>(map).sizeDelta = new Vector2(1920, 1080);
+        C<RectTransform>(map).anchoredPosition = new Vector2(10, 20);
+        On(map);
+        player.transform.position = new Vector3(3, 1, 4);
+        Engine.RunFrames(2);
+
+        void Scroll(float notches) { Input.SetScroll(new Vector2(0, notches)); Engine.RunFrame(); }
+        Scroll(3);
+        Assert.False(zoom.Value);
+        Assert.Equal(1f + 90 * 0.1f / 60, map.transform.localScale.x, 3);
+        Scroll(4);
+        Assert.True(zoom.Value);
+        Assert.True(C<AudioSource>(g).isPlaying);
+        Assert.Equal(new Vector3(3, 0, 4), C<Pathfinding.RichAIHitPoint>(player.gameObject).RequestedDestination);
+        Scroll(4);
+        Assert.True(zoom.Value);
+        Scroll(-4);
+        Assert.False(zoom.Value);
+
+        Input.SetMousePosition(new Vector3(500, 500)); Engine.RunFrame();
+        Input.SetMouseButton(0, true); Engine.RunFrame();
+        Input.SetMousePosition(new Vector3(600, 450)); Engine.RunFrame();
+        Input.SetMouseButton(0, false); Engine.RunFrame();
+        Assert.Equal(new Vector2(110, -30), C<RectTransform>(map).anchoredPosition);
+    }
+
+    [Theory]
+    [InlineData(false, 2f)]
+    [InlineData(true, 3f)]
+    public void U7_ZoomableObject_ClampsScaleToPlatformMaximum_AndPanToTheZoomedRect(bool mobile, float maxScale)
+    {
+        Application.SetPlatform(mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer, mobile);
+        Events();
+        Input0();
+        var map = Make("Map", null, typeof(RectTransform), typeof(ZoomableObject));
+        var rt = C<RectTransform>(map);
+        rt.sizeDelta = new Vector2(800, 600);
+        On(map);
+        void Zoom(float amount)
+        {
+            if (!mobile) { Input.SetScroll(new Vector2(0, amount / 30)); Engine.RunFrame(); return; }
+            float d0 = Mathf.Max(100, 100 - amount);
+            Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Began), new Touch(1, new Vector2(d0, 0), TouchPhase.Began)); Engine.RunFrame();
+            Input.SetTouches(new Touch(0, Vector2.zero, TouchPhase.Stationary), new Touch(1, new Vector2(d0 + amount, 0), TouchPhase.Moved)); Engine.RunFrame();
+            Input.SetTouches(); Engine.RunFrame();
+        }
+        void Drag(Vector2 by)
+        {
+            var from = new Vector2(960, 540);
+            if (!mobile) { Input.SetMousePosition(from); Engine.RunFrame(); Input.SetMouseButton(0, true); Engine.RunFrame(); Input.SetMousePosition(from + by); Engine.RunFrame(); Input.SetMouseButton(0, false); Engine.RunFrame(); return; }
+            Input.SetTouches(new Touch(0, from, TouchPhase.Began)); Engine.RunFrame();
+            Input.SetTouches(new Touch(0, from + by, TouchPhase.Moved)); Engine.RunFrame();
+            Input.SetTouches(); Engine.RunFrame();
+        }
+        Drag(new Vector2(300, 0));
+        Assert.Equal(Vector2.zero, rt.anchoredPosition);
+        Zoom(60000);
+        Assert.Equal(maxScale, map.transform.localScale.x);
+        Drag(new Vector2(-100000, 100000));
+        Assert.Equal(new Vector2(-400 * (maxScale - 1), 300 * (maxScale - 1)), rt.anchoredPosition);
+        Zoom(-60000);
+        Assert.Equal(1f, map.transform.localScale.x);
+        Assert.Equal(Vector2.zero, rt.anchoredPosition);
     }
 }
