@@ -48,7 +48,7 @@ public partial class ArcReactor_Launcher : MonoBehaviour
             {
                 pts.Add(hit.point);
                 left -= Vector3.Distance(origin, hit.point);
-                dir = dir - 2 * Vector3.Dot(dir, hit.normal) * hit.normal;
+                dir = Vector3.Reflect(dir, hit.normal);
                 origin = hit.point + hit.normal * 0.001f;
             }
             else

@@ -4,6 +4,4 @@ namespace UnityEngine
     // physics: delete this line when stubs/UnityEngine/Physics.cs defines Physics
     public static class Physics { internal static void ProcessTriggers() { } }
 
-    // render: delete this line when stubs/UnityEngine/Rendering.cs defines Texture2D
-    public class Texture2D : Object { }
 }
