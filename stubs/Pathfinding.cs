@@ -66,18 +66,9 @@ namespace Pathfinding
     {
         Vector3 target;
         bool hasTarget;
-        UnityEvent reached;
-        int reachedOwner;
         public bool canSearchPath = true;
+        public UnityEvent targetReached = new UnityEvent();
         public Vector3 targetPosition { get { return hasTarget ? target : transform.position; } set { target = value; hasTarget = true; } }
-        public UnityEvent targetReached
-        {
-            get
-            {
-                if (reached == null || reachedOwner != GetInstanceID()) { reached = new UnityEvent(); reachedOwner = GetInstanceID(); }
-                return reached;
-            }
-        }
         protected override bool SearchesPath { get { return canSearchPath && hasTarget; } }
         protected override Vector3 Goal { get { return targetPosition; } }
         protected override void OnArrived() { targetReached.Invoke(); }
