@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using System.Linq;
 using Analytics;
 using UnityEngine;
@@ -140,5 +141,93 @@ public class SortingServicesTests : EngineTest
         stats.InitializeAPI(achievements);
         stats.UpdateFrame(); stats.UploadAchievements(); stats.ClearAllAchievements();
         Assert.Empty(achievements);
+    }
+    [Fact]
+    public void X2_visual_behaviours_scroll_seed_turn_simulate_and_fade()
+    {
+        MainCamera();
+        var cloudMat = new Material(Shader.Find("Unlit")) { name = "Clouds" };
+        var clouds = Make("Clouds", null, typeof(MeshRenderer), typeof(TextureMoving));
+        clouds.GetComponent<Renderer>().sharedMaterial = cloudMat;
+        var mover = clouds.GetComponent<TextureMoving>();
+        mover.scrollSpeedX = 1; mover.scrollSpeedY = -2;
+        var boltMat = new Material(Shader.Find("Bolt"));
+        var bolts = new[] { Make("Bolt1", null, typeof(MeshRenderer), typeof(LightningBolt)), Make("Bolt2", null, typeof(MeshRenderer), typeof(LightningBolt)) };
+        foreach (var b in bolts) b.GetComponent<Renderer>().sharedMaterial = boltMat;
+        var water = Make("Water", null, typeof(WaterMovement));
+        water.GetComponent<WaterMovement>()._speed = 90;
+        var fx = Make("FX", null, typeof(SimulateParticlesOnPause));
+        var shown = Make("Sparks", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        var hidden = Make("Hidden", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        shown.gameObject.SetActive(true);
+        var flare = Make("Flare", null, typeof(Light), typeof(OccludedRobotFlare));
+        flare.GetComponent<Light>().intensity = 2;
+        var mask = new LayerMask { value = 1 << 10 };
+        flare.GetComponent<OccludedRobotFlare>().OccludingLayers = mask;
+        var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = 10 };
+        wall.transform.position = new Vector3(0, 0, -5);
+        foreach (var g in new[] { clouds, bolts[0], bolts[1], water, fx, flare }) g.SetActive(true);
+
+        Engine.RunFrames(50, 0.02f);
+        var rend = clouds.GetComponent<Renderer>();
+        Assert.Equal("Clouds", rend.sortingLayerName);
+        Assert.Equal(new Vector2(1, -2) * Time.time, rend.material.mainTextureOffset);
+        Assert.Equal(Vector2.zero, cloudMat.mainTextureOffset);
+        var seeds = bolts.Select(b => b.GetComponent<Renderer>().sharedMaterial).ToArray();
+        Assert.All(seeds, m => { Assert.NotSame(boltMat, m); Assert.InRange(m.GetFloat("_StartSeed"), 0f, 1000f); });
+        Assert.NotSame(seeds[0], seeds[1]);
+        Assert.False(boltMat.HasProperty("_StartSeed"));
+        Assert.Equal(90f, water.transform.eulerAngles.y, 2);
+        Assert.Equal(0f, flare.GetComponent<Light>().intensity);
+
+        Object.Destroy(wall);
+        Engine.RunFrames(25, 0.02f);
+        Assert.Equal(2f, flare.GetComponent<Light>().intensity);
+
+        Time.timeScale = 0;
+        float before = shown.time;
+        Engine.RunFrames(25, 0.02f);
+        Assert.Equal(before + 0.5f, shown.time, 3);
+        Assert.Equal(0f, hidden.time);
+    }
+    [Fact]
+    public void X2_SpriteMeshColliderGenerator_reset_extrudes_the_sprite_into_a_closed_collider()
+    {
+        var tex = new Texture2D(200, 100) { name = "Crate" };
+        var go = new GameObject("Crate", typeof(SpriteMeshColliderGenerator));
+        go.GetComponent<SpriteRenderer>().sprite = Sprite.Create(tex, new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f), 100);
+        var reset = typeof(SpriteMeshColliderGenerator).GetMethod("Reset", BindingFlags.Instance | BindingFlags.NonPublic);
+        reset.Invoke(go.GetComponent<SpriteMeshColliderGenerator>(), null);
+
+        var mesh = go.GetComponent<MeshCollider>().sharedMesh;
+        Assert.Equal("Crate-Mesh", mesh.name);
+        Assert.Equal((8, 36), (mesh.vertexCount, mesh.triangles.Length));
+        Assert.Equal(new Vector3(-1, -0.5f, 0), mesh.bounds.min);
+        Assert.Equal(new Vector3(1, 0.5f, 1), mesh.bounds.max);
+        foreach (var (from, dir) in new[] { (new Vector3(0.5f, 0, -5), Vector3.forward), (new Vector3(0.5f, 0, 5), Vector3.back), (new Vector3(5, 0.2f, 0.5f), Vector3.left) })
+        {
+            Assert.True(Physics.Raycast(from, dir, out RaycastHit hit, 20, ~0));
+            Assert.Equal(-dir, hit.normal);
+        }
+
+        go.GetComponent<SpriteRenderer>().sprite = null;
+        reset.Invoke(go.GetComponent<SpriteMeshColliderGenerator>(), null);
+        Assert.Null(go.GetComponent<MeshCollider>().sharedMesh);
+    }
+
+    [Fact]
+    public void X2_object_events_report_enable_disable_and_destroy()
+    {
+        var seen = new List<string>();
+        var go = Make("Watched", null, typeof(OnEnabledEvent), typeof(OnDisableEvent), typeof(OnDestroyEvent));
+        go.GetComponent<OnEnabledEvent>().onEnabled.AddListener(g => seen.Add("enabled " + g.name));
+        go.GetComponent<OnDisableEvent>().onDisabled.AddListener(g => seen.Add("disabled " + g.name));
+        go.GetComponent<OnDestroyEvent>().onFocus.AddListener(g => seen.Add("destroyed " + g.name));
+        go.SetActive(true);
+        go.SetActive(false);
+        go.SetActive(true);
+        Object.Destroy(go);
+        Engine.RunFrame(0.02f);
+        Assert.Equal(new[] { "enabled Watched", "disabled Watched", "enabled Watched", "disabled Watched", "destroyed Watched" }, seen);
     }
 }
