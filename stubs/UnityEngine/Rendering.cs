@@ -239,6 +239,16 @@ namespace UnityEngine
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
+    [RequireComponent(typeof(MeshRenderer))]
+    public partial class TextMesh : Component
+    {
+        public string text = "";
+        public Font font;
+        public int fontSize;
+        public TextAnchor anchor = TextAnchor.UpperLeft;
+        public Color color = Color.white;
+    }
+
     public partial class Light : Behaviour
     {
         public float intensity = 1;
