@@ -2,7 +2,11 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
 using Analytics;
+using HutongGames.PlayMaker;
+using TMPro;
 using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class SortingServicesTests : EngineTest
@@ -229,5 +233,79 @@ public class SortingServicesTests : EngineTest
         Object.Destroy(go);
         Engine.RunFrame(0.02f);
         Assert.Equal(new[] { "enabled Watched", "disabled Watched", "enabled Watched", "disabled Watched", "destroyed Watched" }, seen);
+    }
+    [Fact]
+    public void X2_frame_time_tools_average_the_frame_time_and_spam_per_unscaled_second()
+    {
+        Screen.SetResolution(1920, 1080, true);
+        new GameObject("FPS", typeof(FPSDisplay));
+        Engine.RunFrames(200, 0.02f);
+        Engine.RunFrame(0.03f);
+        var label = Assert.Single(GUI.drawnThisFrame);
+        Assert.Equal(("21.0 ms (48 fps)", 21, 21f), (label.text, label.style.fontSize, label.rect.height));
+
+        var spam = Make("Spam", null, typeof(LowFPSTest));
+        Engine.SetField(spam.GetComponent<LowFPSTest>(), "messagesPerSecond", 4f);
+        spam.SetActive(true);
+        Time.timeScale = 0;
+        Engine.RunFrame(1f);
+        Assert.Equal(3, Debug.Logs.Count(l => l.type == LogType.Warning && l.message == "Console Spam (LOW FPS TESTER)"));
+    }
+
+    [Fact]
+    public void X2_Calculate_mirrors_the_hit_point_through_the_hero_into_the_globals()
+    {
+        var globals = FsmVariables.GlobalVariables;
+        globals.GetFsmVector3("HeroPosition").Value = new Vector3(1, 5, 1);
+        globals.GetFsmVector3("HitPoint").Value = new Vector3(3, 7, 2);
+        globals.GetFsmVector3("ThrowTarget");
+        globals.GetFsmVector3("Raycast");
+        new GameObject("Calc", typeof(Calculate));
+        Engine.RunFrame(0.02f);
+        Assert.Equal(new Vector3(-1, 0, 0), globals.FindFsmVector3("ThrowTarget").Value);
+        Assert.Equal(new Vector3(-2, 0, -1), globals.FindFsmVector3("Raycast").Value);
+    }
+
+    [Fact]
+    public void X2_Benchmark03_spawns_text_mesh_pro_or_legacy_text_with_the_font_material()
+    {
+        var font = new Font { material = new Material(Shader.Find("GUI/Text Shader")) };
+        var pro = Make("Pro", null, typeof(TMPro.Examples.Benchmark03));
+        pro.GetComponent<TMPro.Examples.Benchmark03>().NumberOfNPC = 2;
+        var legacy = Make("Legacy", null, typeof(TMPro.Examples.Benchmark03)).GetComponent<TMPro.Examples.Benchmark03>();
+        legacy.SpawnType = 1; legacy.NumberOfNPC = 3; legacy.TheFont = font;
+        pro.SetActive(true); legacy.gameObject.SetActive(true);
+        Engine.RunFrame(0.02f);
+
+        var texts = Object.FindObjectsOfType<TextMeshPro>();
+        Assert.Equal(2, texts.Length);
+        Assert.All(texts, t => Assert.Equal(("@", 96f, (Color)new Color32(255, 255, 0, 255)), (t.text, t.fontSize, t.color)));
+        var meshes = Object.FindObjectsOfType<TextMesh>();
+        Assert.Equal(3, meshes.Length);
+        Assert.All(meshes, t => Assert.Equal(("@", 96, TextAnchor.MiddleCenter, font.material), (t.text, t.fontSize, t.anchor, t.GetComponent<Renderer>().sharedMaterial)));
+    }
+
+    [Fact]
+    public void X2_PlayerMovement_walks_the_agent_to_the_tapped_ground_point()
+    {
+        Application.SetPlatform(RuntimePlatform.Android, true);
+        var cam = MainCamera();
+        cam.transform.position = new Vector3(0, 10, 0);
+        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
+        new GameObject("EventSystem", typeof(EventSystem));
+        new GameObject("Input", typeof(GameInput));
+        var player = new GameObject("Player", typeof(PlayerMovement));
+        Engine.RunFrames(3, 0.02f);
+
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(600, 300), phase = TouchPhase.Began });
+        Engine.RunFrame(0.02f);
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(600, 300), phase = TouchPhase.Ended });
+        Engine.RunFrame(0.02f);
+        Input.SetTouches();
+        Engine.RunSeconds(2, 0.02f);
+
+        float x = 10 * Mathf.Tan(30 * Mathf.Deg2Rad) * 4f / 3f * 0.5f;
+        Assert.True(player.GetComponent<NavMeshAgent>().hasPath);
+        Assert.True(Vector3.Distance(new Vector3(x, 0, 0), player.transform.position) < 1e-3f);
     }
 }
