@@ -308,4 +308,40 @@ public class SortingServicesTests : EngineTest
         Assert.True(player.GetComponent<NavMeshAgent>().hasPath);
         Assert.True(Vector3.Distance(new Vector3(x, 0, 0), player.transform.position) < 1e-3f);
     }
+    [Fact]
+    public void X2_VincentInteractionSign_fades_in_near_a_usable_trigger_and_stays_upright()
+    {
+        var hero = Make("Hero", null, typeof(PlayMakerFSM));
+        hero.GetComponent<PlayMakerFSM>().FsmName = "Go or Throw";
+        foreach (var path in new[] { "HeroR", "LightRed", "Helpers", "Helpers/Ray", "Helpers/ThrowEnd", "Helpers/ThrowDirection" })
+        {
+            int cut = path.LastIndexOf('/');
+            var parent = cut < 0 ? hero.transform : hero.transform.Find(path.Substring(0, cut));
+            Make(path.Substring(cut + 1), parent).SetActive(true);
+        }
+        hero.AddComponent<PlayerInput>();
+        var prefab = new GameObject("Sign");
+        Make("Text", prefab.transform, typeof(TextMeshPro)).SetActive(true);
+        prefab.GetComponentInChildren<TextMeshPro>().alpha = 0.8f;
+        var vincent = Make("Vincent", hero.transform, typeof(VincentInteractionSign));
+        Engine.SetField(vincent.GetComponent<VincentInteractionSign>(), "signPrefab", prefab);
+        vincent.SetActive(true);
+        var spot = new GameObject("Door");
+        spot.transform.position = new Vector3(4, 0, 0);
+        new GameObject("Action").transform.SetParent(spot.transform, false);
+        var trigger = Make("Trigger", spot.transform, typeof(SphereCollider), typeof(ClickableTrigger));
+        trigger.layer = LayerMask.NameToLayer("Ignore Raycast");
+        hero.SetActive(true);
+        hero.transform.rotation = Quaternion.Euler(0, 90, 0);
+
+        var text = vincent.transform.GetChild(0).GetComponentInChildren<TextMeshPro>();
+        Assert.Equal(0f, text.alpha);
+        trigger.SetActive(true);
+        Engine.RunSeconds(1, 0.02f);
+        Assert.Equal(0.8f, text.alpha, 3);
+        Assert.True(Quaternion.Angle(Quaternion.identity, vincent.transform.GetChild(0).rotation) < 0.01f);
+        trigger.SetActive(false);
+        Engine.RunSeconds(0.3f, 0.02f);
+        Assert.InRange(text.alpha, 0.1f, 0.4f);
+    }
 }
