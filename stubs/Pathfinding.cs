@@ -24,9 +24,9 @@ namespace Pathfinding
         public void UpdatePath()
         {
             sinceRepath = 0;
+            if (!hasPlan || Vector3.Distance(Goal, planned) > endReachedDistance) arrived = false;
             planned = Goal;
             hasPlan = true;
-            arrived = false;
             OnPathPlanned();
         }
 
@@ -51,7 +51,7 @@ namespace Pathfinding
             var p = transform.position;
             var to = new Vector3(planned.x - p.x, 0, planned.z - p.z);
             float d = to.magnitude;
-            if (d > endReachedDistance)
+            if (d > 1e-4f)
             {
                 float step = Mathf.Min(maxSpeed * dt, d);
                 transform.position = p + to / d * step;
