@@ -84,13 +84,9 @@ public class SortingServicesTests : EngineTest
     }
 
     [Fact]
-    public void S1_sorter_components_set_layers_orders_and_visibility()
+    public void S1_sorter_components_set_layers_and_orders()
     {
         MainCamera();
-        var hero = new GameObject("Hero");
-        var sprites = Make("Sprites", null, typeof(SpriteRenderer), typeof(IsoLevelSorter));
-        var iso = sprites.GetComponent<IsoLevelSorter>();
-        iso.Hero = hero; iso._Hor = iso._Vert = true; iso._X = 1; iso._Z = 1;
         var over = new GameObject("Override", typeof(MeshRenderer)).AddComponent<OverrideSortingLayer>();
         over.layerName = "FX"; over.order = 7;
         var source = new GameObject("Source", typeof(MeshRenderer)).GetComponent<Renderer>();
@@ -100,26 +96,40 @@ public class SortingServicesTests : EngineTest
         var coil = new GameObject("Coil", typeof(MeshRenderer), typeof(MeshRendererSorter));
         var wire = new GameObject("Wire", typeof(LineRenderer), typeof(LineRendererSorter));
         var glow = new GameObject("Glow", typeof(LineRenderer), typeof(LineRendererSorterLight));
-        sprites.SetActive(true); copy.gameObject.SetActive(true);
-
-        hero.transform.position = new Vector3(2, 0, 2);
+        copy.gameObject.SetActive(true);
         Engine.RunFrame(0.02f);
-        Assert.True(sprites.GetComponent<SpriteRenderer>().enabled);
         var overridden = over.GetComponent<Renderer>();
         Assert.Equal(("FX", 7), (overridden.sortingLayerName, overridden.sortingOrder));
         Assert.Equal(("Units", 42, 42), (copy._renderer.sortingLayerName, copy._renderer.sortingOrder, copy._Order));
         Assert.Equal(new[] { "TeslaCoil", "Wires", "Particles" }, new[] { coil, wire, glow }.Select(g => g.GetComponent<Renderer>().sortingLayerName));
 
-        hero.transform.position = new Vector3(2, 0, 0);
         source.sortingOrder = 50;
         Engine.RunFrame(0.02f);
-        Assert.False(sprites.GetComponent<SpriteRenderer>().enabled);
         Assert.Equal(52, copy._renderer.sortingOrder);
 
         var ts = new List<Transform> { new GameObject("B").transform, new GameObject("A").transform, new GameObject("C").transform };
         ts[0].position = new Vector3(1, 1, 0); ts[2].position = new Vector3(2, 2, 0);
         ts.Sort(new TransformComparer());
         Assert.Equal("ABC", string.Concat(ts.Select(t => t.name)));
+    }
+
+    [Theory]
+    [InlineData(true, true, 2f, 2f, true)]
+    [InlineData(true, true, 2f, 1f, false)]
+    [InlineData(true, false, 1.5f, -5f, true)]
+    [InlineData(true, false, 1f, 5f, false)]
+    [InlineData(false, false, -5f, 1.5f, true)]
+    [InlineData(false, true, 5f, 0f, false)]
+    public void IsoLevelSorter_shows_the_sprite_only_while_the_hero_is_past_the_chosen_bounds(bool hor, bool vert, float x, float z, bool shown)
+    {
+        var hero = new GameObject("Hero");
+        hero.transform.position = new Vector3(x, 0, z);
+        var iso = Make("Sprite", null, typeof(SpriteRenderer), typeof(IsoLevelSorter)).GetComponent<IsoLevelSorter>();
+        iso.Hero = hero; iso._Hor = hor; iso._Vert = vert; iso._X = 1; iso._Z = 1;
+        iso.GetComponent<SpriteRenderer>().enabled = !shown;
+        iso.gameObject.SetActive(true);
+        Engine.RunFrame(0.02f);
+        Assert.Equal(shown, iso.GetComponent<SpriteRenderer>().enabled);
     }
 
     [Theory]
