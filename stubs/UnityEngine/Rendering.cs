@@ -38,44 +38,32 @@ namespace UnityEngine
         T Get<T>(string n, T def) { return props.TryGetValue(n, out var v) && v is T t ? t : def; }
         public bool HasProperty(string n) { return props.ContainsKey(n); }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
         public void SetFloat(string n, float v) { props[n] = v; }
         public float GetFloat(string n) { return Get(n, 0f); }
-        public void SetInt(string n, int v) { props[n] = (float)v; }
-        public int GetInt(string n) { return (int)Get(n, 0f); }
         public void SetColor(string n, Color v) { props[n] = v; }
         public Color GetColor(string n) { return Get(n, new Color(0, 0, 0, 0)); }
-        public void SetVector(string n, Vector4 v) { props[n] = v; }
-        public Vector4 GetVector(string n) { return Get(n, new Vector4(0, 0, 0, 0)); }
-        public void SetTexture(string n, Texture v) { props[n] = v; }
-        public Texture GetTexture(string n) { return Get<Texture>(n, null); }
         public void SetTextureOffset(string n, Vector2 v) { props[n + "_ST.offset"] = v; }
         public Vector2 GetTextureOffset(string n) { return Get(n + "_ST.offset", Vector2.zero); }
-        public void SetTextureScale(string n, Vector2 v) { props[n + "_ST.scale"] = v; }
-        public Vector2 GetTextureScale(string n) { return Get(n + "_ST.scale", Vector2.one); }
     }
 
     public partial class Mesh : Object
     {
         static readonly Vector3[] none3 = new Vector3[0];
         Vector3[] verts = none3, norms = none3;
-        Vector2[] uvs = new Vector2[0], uvs2 = new Vector2[0];
+        Vector2[] uvs = new Vector2[0];
         Color[] cols = new Color[0];
         int[] tris = new int[0];
         Bounds box;
 
         public Mesh() { }
-        internal Mesh(Mesh m) { name = m.name + " Instance"; verts = m.verts; norms = m.norms; uvs = m.uvs; uvs2 = m.uvs2; cols = m.cols; tris = m.tris; box = m.box; }
+        internal Mesh(Mesh m) { name = m.name + " Instance"; verts = m.verts; norms = m.norms; uvs = m.uvs; cols = m.cols; tris = m.tris; box = m.box; }
 
         static T[] Copy<T>(T[] a) { return a == null ? new T[0] : (T[])a.Clone(); }
         public int vertexCount { get { return verts.Length; } }
-        public int subMeshCount { get { return 1; } set { } }
         public Vector3[] vertices { get { return Copy(verts); } set { verts = Copy(value); } }
         public Vector3[] normals { get { return Copy(norms); } set { norms = Copy(value); } }
         public Vector2[] uv { get { return Copy(uvs); } set { uvs = Copy(value); } }
-        public Vector2[] uv2 { get { return Copy(uvs2); } set { uvs2 = Copy(value); } }
         public Color[] colors { get { return Copy(cols); } set { cols = Copy(value); } }
         public Color32[] colors32
         {
@@ -99,16 +87,9 @@ namespace UnityEngine
         }
         public Bounds bounds { get { return box; } set { box = value; } }
 
-        public void SetVertices(List<Vector3> v) { vertices = v.ToArray(); }
-        public void SetNormals(List<Vector3> v) { normals = v.ToArray(); }
-        public void SetColors(List<Color> v) { colors = v.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> v) { if (channel == 0) uv = v.ToArray(); else uv2 = v.ToArray(); }
-        public void SetTriangles(int[] t, int submesh) { triangles = t; }
-        public void SetTriangles(List<int> t, int submesh) { triangles = t.ToArray(); }
-        public int[] GetTriangles(int submesh) { return triangles; }
         public void MarkDynamic() { }
 
-        public void Clear() { verts = none3; norms = none3; uvs = new Vector2[0]; uvs2 = new Vector2[0]; cols = new Color[0]; tris = new int[0]; box = new Bounds(Vector3.zero, Vector3.zero); }
+        public void Clear() { verts = none3; norms = none3; uvs = new Vector2[0]; cols = new Color[0]; tris = new int[0]; box = new Bounds(Vector3.zero, Vector3.zero); }
 
         public void RecalculateBounds()
         {
@@ -154,57 +135,40 @@ namespace UnityEngine
 
     public partial class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
         public Vector2[] vertices { get; private set; }
         public Vector2[] uv { get; private set; }
         public ushort[] triangles { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100)
         {
-            var s = new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+            var s = new Sprite { name = texture != null ? texture.name : "" };
+            var pv = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
             var corners = new[] { new Vector2(0, 0), new Vector2(0, rect.height), new Vector2(rect.width, rect.height), new Vector2(rect.width, 0) };
-            s.vertices = Array.ConvertAll(corners, c => (c - s.pivot) / pixelsPerUnit);
+            s.vertices = Array.ConvertAll(corners, c => (c - pv) / pixelsPerUnit);
             float tw = texture != null && texture.width > 0 ? texture.width : rect.width, th = texture != null && texture.height > 0 ? texture.height : rect.height;
             s.uv = Array.ConvertAll(corners, c => new Vector2((rect.x + c.x) / tw, (rect.y + c.y) / th));
             s.triangles = new ushort[] { 0, 1, 2, 2, 3, 0 };
-            s.name = texture != null ? texture.name : "";
             return s;
         }
     }
 
     public partial class Renderer : Component
     {
-        Material[] mats = new Material[0];
+        Material shared;
         bool owned;
         string layerName = "Default";
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get { return layerName; } set { layerName = value ?? "Default"; } }
         public int sortingOrder { get; set; }
-        public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { Set(value); owned = false; } }
-        public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = value == null ? new Material[0] : (Material[])value.Clone(); owned = false; } }
+        public Material sharedMaterial { get { return shared; } set { shared = value; owned = false; } }
         public Material material
         {
             get
             {
-                if (!owned && mats.Length > 0 && mats[0] != null)
-                {
-                    var m = new Material(mats[0]);
-                    m.name = mats[0].name + " (Instance)";
-                    Set(m);
-                    owned = true;
-                }
-                return sharedMaterial;
+                if (!owned && shared != null) { shared = new Material(shared) { name = shared.name + " (Instance)" }; owned = true; }
+                return shared;
             }
-            set { Set(value); owned = true; }
-        }
-        void Set(Material m)
-        {
-            var a = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1];
-            a[0] = m;
-            mats = a;
+            set { shared = value; owned = true; }
         }
     }
 
@@ -214,8 +178,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public partial class LineRenderer : Renderer
@@ -223,19 +185,13 @@ namespace UnityEngine
         Vector3[] points = new Vector3[0];
         public float startWidth { get; set; } = 1;
         public float endWidth { get; set; } = 1;
-        public float widthMultiplier { get; set; } = 1;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
         public int positionCount
         {
             get { return points.Length; }
             set { var p = new Vector3[Mathf.Max(0, value)]; Array.Copy(points, p, Mathf.Min(points.Length, p.Length)); points = p; }
         }
-        public void SetPosition(int index, Vector3 position) { var p = (Vector3[])points.Clone(); p[index] = position; points = p; }
         public Vector3 GetPosition(int index) { return points[index]; }
-        public void SetPositions(Vector3[] positions) { var p = (Vector3[])points.Clone(); Array.Copy(positions, p, Mathf.Min(p.Length, positions.Length)); points = p; }
-        public int GetPositions(Vector3[] positions) { int n = Mathf.Min(points.Length, positions.Length); Array.Copy(points, positions, n); return n; }
+        public void SetPositions(Vector3[] positions) { Array.Copy(positions, points, Mathf.Min(points.Length, positions.Length)); }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
@@ -252,8 +208,6 @@ namespace UnityEngine
     public partial class Light : Behaviour
     {
         public float intensity = 1;
-        public float range = 10;
-        public Color color = Color.white;
     }
 
     public struct AnimatorStateInfo
@@ -290,21 +244,11 @@ namespace UnityEngine
         public bool GetBool(string name) { return Read<bool>(StringToHash(name)); }
         public bool GetBool(int id) { return Read<bool>(id); }
         public void SetFloat(string name, float value) { Put(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { Put(id, value); }
         public float GetFloat(string name) { return Read<float>(StringToHash(name)); }
-        public float GetFloat(int id) { return Read<float>(id); }
-        public void SetInteger(string name, int value) { Put(StringToHash(name), value); }
-        public int GetInteger(string name) { return Read<int>(StringToHash(name)); }
-        public void SetTrigger(string name) { Put(StringToHash(name), true); }
-        public void ResetTrigger(string name) { Put(StringToHash(name), false); }
 
         public void CrossFade(string stateName, float duration) { CrossFade(StringToHash(stateName), duration); }
         public void CrossFade(int stateHash, float duration) { next = stateHash; fade = duration; fading = 0; transition = true; }
-        public void Play(string stateName) { CrossFade(stateName, 0); }
-        public void Play(int stateHash) { CrossFade(stateHash, 0); }
-        public bool IsInTransition(int layer) { return transition; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = state, time = stateTime }; }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) { return transition ? new AnimatorStateInfo { hash = next, time = fading } : default(AnimatorStateInfo); }
 
         void Update()
         {
@@ -322,18 +266,9 @@ namespace UnityEngine
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped { get { return !isPlaying && !isPaused; } }
 
-        List<ParticleSystem> Systems(bool withChildren)
-        {
-            var list = new List<ParticleSystem>();
-            if (withChildren) list.AddRange(GetComponentsInChildren<ParticleSystem>());
-            else list.Add(this);
-            return list;
-        }
+        ParticleSystem[] Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
         public void Play(bool withChildren = true) { foreach (var p in Systems(withChildren)) { p.isPlaying = true; p.isPaused = false; } }
-        public void Pause(bool withChildren = true) { foreach (var p in Systems(withChildren)) if (p.isPlaying) { p.isPlaying = false; p.isPaused = true; } }
-        public void Stop(bool withChildren = true) { foreach (var p in Systems(withChildren)) { p.isPlaying = false; p.isPaused = false; p.time = 0; } }
         public void Simulate(float t, bool withChildren = true, bool restart = true, bool fixedTimeStep = true)
         {
             foreach (var p in Systems(withChildren))
