@@ -213,9 +213,7 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int hash;
-        internal float time;
         public int shortNameHash { get { return hash; } }
-        public float length { get { return time; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
     }
 
@@ -223,9 +221,8 @@ namespace UnityEngine
     {
         Dictionary<int, object> values = new Dictionary<int, object>();
         int state, next;
-        float stateTime, fade, fading;
+        float fade, fading;
         bool transition;
-        public float speed = 1;
 
         public static int StringToHash(string name)
         {
@@ -242,21 +239,17 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { Put(StringToHash(name), value); }
         public void SetBool(int id, bool value) { Put(id, value); }
         public bool GetBool(string name) { return Read<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return Read<bool>(id); }
         public void SetFloat(string name, float value) { Put(StringToHash(name), value); }
         public float GetFloat(string name) { return Read<float>(StringToHash(name)); }
 
-        public void CrossFade(string stateName, float duration) { CrossFade(StringToHash(stateName), duration); }
         public void CrossFade(int stateHash, float duration) { next = stateHash; fade = duration; fading = 0; transition = true; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = state, time = stateTime }; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = state }; }
 
         void Update()
         {
-            float dt = Time.deltaTime * speed;
-            stateTime += dt;
             if (!transition) return;
-            fading += dt;
-            if (fading >= fade) { state = next; stateTime = fading; transition = false; }
+            fading += Time.deltaTime;
+            if (fading >= fade) { state = next; transition = false; }
         }
     }
 
