@@ -570,4 +570,101 @@ public class ScreenTests : EngineTest
         Assert.Equal(1f, map.transform.localScale.x);
         Assert.Equal(Vector2.zero, rt.anchoredPosition);
     }
+
+    // ---- U8 UI helpers ----
+
+    [Fact]
+    public void U8_HoverSelectsWithSound_ExitDeselects_CursorFollowsTagUnderPointer_JoystickSelectionPlaysSound()
+    {
+        var mixer = NewMixer();
+        Sound(mixer, Clip("hl", 0.3f));
+        var es = Events();
+        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; On(cam);
+        var door = Make("Door", null, typeof(BoxCollider)); door.tag = "Door"; door.layer = 2; door.transform.position = new Vector3(0, 0, 10); On(door);
+        var canvas = Canvas();
+        var glow = Make("Glow");
+        var play = Make("Play", canvas, typeof(Image), typeof(Button), typeof(SelectableBehaviour), typeof(ButtonHighlightSound));
+        play.tag = "Clickable"; C<RectTransform>(play).anchoredPosition = new Vector2(0, 300);
+        C<SelectableBehaviour>(play).SelectionObject = glow;
+        On(play);
+        var locked = Ui("Locked", canvas, 960, 100, 100, 100, typeof(Image), typeof(Button), typeof(SelectableBehaviour), typeof(ButtonHighlightSound));
+        C<Button>(locked).interactable = false;
+        Texture2D hand = new Texture2D(8, 8), peek = new Texture2D(8, 8);
+        var cc = Make("Cursor", null, typeof(CursorController));
+        Engine.SetField(C<CursorController>(cc), "specialCursors", new List<CursorController.CursorSetup> {
+            new CursorController.CursorSetup { Tag = "Clickable", Texture = hand, Hotspot = new Vector2(4, 4) },
+            new CursorController.CursorSetup { Tag = "Door", Texture = peek } });
+        On(cc);
+        GameObject[] Sounds() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == "HighlightSound").Select(a => a.gameObject).ToArray();
+        void Point(float x, float y) { Input.SetMousePosition(new Vector3(x, y)); Engine.RunFrames(2); }
+
+        Point(960, 840);
+        Assert.Same(play, es.currentSelectedGameObject);
+        Assert.True(glow.activeSelf);
+        Assert.Same(SoundSettings.Instance.SfxMixer, C<AudioSource>(Sounds().Single()).outputAudioMixerGroup);
+        Assert.Equal((hand, new Vector2(4, 4)), (Cursor.texture, Cursor.hotspot));
+        Frames(0.4f);
+        Assert.Empty(Sounds());
+        Point(960, 540);
+        Assert.Null(es.currentSelectedGameObject);
+        Assert.False(glow.activeSelf);
+        Assert.Same(peek, Cursor.texture);
+        Point(960, 100);
+        Assert.Null(es.currentSelectedGameObject);
+        Assert.Empty(Sounds());
+        Assert.Null(Cursor.texture);
+
+        PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
+        var selector = Make("Selector2", null, typeof(SelectGameObject));
+        C<SelectGameObject>(selector).Target = play;
+        On(selector);
+        Engine.RunFrame();
+        Assert.Same(play, es.currentSelectedGameObject);
+        Assert.Single(Sounds());
+        Point(960, 540);
+        Assert.Same(play, es.currentSelectedGameObject);
+    }
+
+    [Fact]
+    public void U8_PageFlipperWraps_SiblingGlowAndClipPlayer()
+    {
+        var mixer = NewMixer();
+        Sound(mixer);
+        var book = Make("Book", null, typeof(AudioSource), typeof(PageFlipper));
+        var pages = Enumerable.Range(0, 3).Select(i => C<Image>(Obj("Page" + i, book.transform, typeof(Image)))).ToArray();
+        var buttons = Enumerable.Range(0, 3).Select(i => C<Button>(Obj("Next" + i, book.transform, typeof(Button)))).ToArray();
+        var pf = C<PageFlipper>(book);
+        foreach (var (f, v) in new (string, object)[] { ("audioSource", C<AudioSource>(book)), ("pageFlipClip", Clip("flip", 0.2f)), ("pages", pages), ("buttons", buttons) }) Engine.SetField(pf, f, v);
+        int Shown() { Assert.Equal(pages.Select(p => p.gameObject.activeSelf), buttons.Select(b => b.gameObject.activeSelf)); return Array.FindIndex(pages, p => p.gameObject.activeSelf); }
+        On(book);
+        Assert.Equal(0, Shown());
+        pf.ShowNextPage(); pf.ShowNextPage();
+        Assert.Equal(2, Shown());
+        pf.ShowNextPage();
+        Assert.Equal(0, Shown());
+        pf.SetActivePage(7);
+        Assert.Equal(-1, Shown());
+        pf.ShowNextPage();
+        Assert.Equal(0, Shown());
+        Assert.Equal(6, C<AudioSource>(book).playedOneShots.Count);
+
+        var parent = Obj("Panels");
+        var front = Obj("Front", parent.transform, typeof(SetAsLastSibling));
+        Obj("Other", parent.transform);
+        front.SetActive(false); front.SetActive(true);
+        Assert.Equal(1, front.transform.GetSiblingIndex());
+
+        var glow = Obj("Glow", null, typeof(Image), typeof(SelectionGlowAppearance));
+        Assert.Equal((Color)new Color32(255, 0, 237, 255), C<Image>(glow).color);
+
+        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; cam.transform.position = new Vector3(1, 2, 3); On(cam);
+        var player = C<AudioClipPlayer>(Obj("Clicker", null, typeof(AudioClipPlayer)));
+        player.clip = Clip("ding", 0.5f);
+        player.PlaySound();
+        var src = C<AudioSource>(GameObject.Find("AudioClip"));
+        Assert.Equal((true, new Vector3(1, 2, 3), "ding"), (src.isPlaying, src.transform.position, src.clip.name));
+        Assert.Same(SoundSettings.Instance.SfxMixer, src.outputAudioMixerGroup);
+        Frames(0.6f);
+        Assert.False(src);
+    }
 }
