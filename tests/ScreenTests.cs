@@ -667,4 +667,188 @@ public class ScreenTests : EngineTest
         Frames(0.6f);
         Assert.False(src);
     }
+
+    // ---- U9 scene flow ----
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void U9_Splash_IgnoresEarlyPress_SkipsOnLaterPress_OrFadesOutAtClipEnd_ThenLoadsNextScene(bool press)
+    {
+        SceneManager.RegisterScene("Splash", null);
+        SceneManager.RegisterScene("Menu", () => new GameObject("MenuRoot"));
+        SceneManager.SetActiveScene("Splash");
+        var g = Make("Splash", null, typeof(VideoPlayer), typeof(AudioSource), typeof(MovieSplashScreen));
+        var video = C<VideoPlayer>(g); video.clip = new VideoClip("intro", 6); video.playOnAwake = false;
+        var audio = C<AudioSource>(g); audio.clip = Clip("music", 6);
+        var fade = C<Image>(Obj("Fade", null, typeof(Image))); fade.color = Color.clear;
+        var settings = new MovieSplashScreen.SceneLoadSettings { LoadType = MovieSplashScreen.SceneLoadType.BuildIndexPlusOne };
+        foreach (var (f, v) in new (string, object)[] { ("video", video), ("audio", audio), ("fadeOutMusicAndVideo", !press), ("fadeImage", fade),
+            ("fadeOutCurve", AnimationCurve.Linear(0, 0, 1, 1)), ("loadSceneStandalone", settings), ("loadSceneMobile", new MovieSplashScreen.SceneLoadSettings()) })
+            Engine.SetField(C<MovieSplashScreen>(g), f, v);
+        On(g);
+        void Click() { Input.SetMouseButton(0, true); Engine.RunFrame(); Input.SetMouseButton(0, false); Engine.RunFrame(); }
+        Frames(1f);
+        Click();
+        Assert.True(video.isPlaying);
+        if (press)
+        {
+            Frames(1.5f);
+            Click();
+        }
+        else
+        {
+            Frames(4.5f);
+            Assert.InRange(fade.color.a, 0.3f, 0.7f);
+            Assert.InRange(audio.volume, 0.3f, 0.7f);
+            Assert.True(g);
+            Frames(0.7f);
+        }
+        Assert.NotNull(GameObject.Find("MenuRoot"));
+        Assert.False(g);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void U9_LevelReloading_FadesOverlayInUnscaledTime_ThenLoadsTheGlobalLevel()
+    {
+        SceneManager.RegisterScene("Level2", () => new GameObject("Level2Root"));
+        PlayMakerGlobals.Instance.Variables.GetFsmString("LoadLevel").Value = "Level2";
+        var overlay = C<Image>(Make("Overlay", null, typeof(Image)));
+        var g = Make("Reload", null, typeof(LevelReloading));
+        C<LevelReloading>(g).BlackOverlay = overlay;
+        On(g);
+        Time.timeScale = 0;
+        Engine.RunFrame();
+        Assert.True(overlay.gameObject.activeSelf);
+        Frames(0.5f);
+        Assert.InRange(overlay.color.a, 0.4f, 0.6f);
+        Assert.Null(GameObject.Find("Level2Root"));
+        Frames(0.6f);
+        Assert.NotNull(GameObject.Find("Level2Root"));
+        Assert.False(g);
+    }
+
+    // ---- U10 platform and screen ----
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void U10_ObjectsFollowPlatformScreenAndInputType(bool mobile)
+    {
+        Application.SetPlatform(mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer, mobile);
+        Screen.SetResolution(2400, 1080, false);
+        Screen.dpi = 400;
+        Screen.orientation = mobile ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeRight;
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)(mobile ? PlayerInput.EInputType.TouchDrag : PlayerInput.EInputType.MouseDrag));
+        Player();
+        var globals = PlayMakerGlobals.Instance.Variables;
+        globals.GetFsmFloat("LevelTotal").Value = 2.9f; globals.GetFsmFloat("Story").Value = 1;
+        GameObject Target(string n) => Make(n);
+        GameObject With<T>(string n, Action<T> set, params Type[] more) where T : Component
+        {
+            var g = Make(n, null, more.Prepend(typeof(T)).ToArray());
+            set(C<T>(g));
+            return On(g);
+        }
+
+        var adjust = Obj("Adjust", null, typeof(AdjustResolutionToAspectRatio));
+        var frame = With<WideScreenFrame>("Frame", f => { });
+        var narrowFrame = With<WideScreenFrame>("NarrowFrame", f => f.DisplayWhenAboveRatio = 1.5f);
+        var onMobile = Target("OnMobile");
+        With<ActivateOnPlatform>("ByPlatform", a => { a.TargetGameobject = onMobile; a.Mobile = true; });
+        GameObject small = Target("Small"), big = Target("Big");
+        With<ActivateOnScreenSize>("Small?", a => { a.Target = small; a.ScreenType = ActivateOnScreenSize.ScreenSize.SmallScreen; });
+        With<ActivateOnScreenSize>("Big?", a => { a.Target = big; a.ScreenType = ActivateOnScreenSize.ScreenSize.BigScreen; });
+        GameObject dragHint = Target("DragHint"), touchHint = Target("TouchHint");
+        var pairType = typeof(ActivateBasedOnInputType).GetNestedType("CheckPair", BindingFlags.NonPublic);
+        var pairs = Array.CreateInstance(pairType, 2);
+        foreach (var (i, type, t) in new[] { (0, PlayerInput.EInputType.MouseDrag, dragHint), (1, PlayerInput.EInputType.TouchDrag, touchHint) })
+        {
+            var pair = Activator.CreateInstance(pairType, true);
+            Engine.SetField(pair, "InputType", type); Engine.SetField(pair, "Target", t);
+            pairs.SetValue(pair, i);
+        }
+        With<ActivateBasedOnInputType>("ByInput", a => Engine.SetField(a, "setup", pairs));
+        var pcObject = Target("PcOnly");
+        With<EnableOnPC>("EnablePc", e => e._Object = pcObject);
+        var notOnPc = Obj("NotOnPc", null, typeof(DisableOnPC));
+        var scaled = With<RectTransform>("Panel", r => r.anchoredPosition = new Vector2(100, 50), typeof(UIElementScaler));
+        var bag = With<RectTransform>("Bag", r => r.anchoredPosition = new Vector2(100, 50), typeof(UIElementScaler));
+        var options = new PlatformDependantTextSize.TextOptions { FontSize = 17.5f, BestFit = true, BestFitMin = 11.4f, BestFitMax = 20 };
+        var text = With<Text>("Label", t => Engine.SetField(t.GetComponent<PlatformDependantTextSize>(), "mobile", options), typeof(PlatformDependantTextSize));
+        var tmp = With<TextMeshProUGUI>("TmpLabel", t => Engine.SetField(t.GetComponent<PlatformDependantTextSize>(), "mobile", options), typeof(PlatformDependantTextSize));
+        Obj("Orientation", null, typeof(ScreenOrientationAction));
+        var current = With<CurrentLevelTint>("Level2", l => { l.Level = 2; l.doStoryCheck = true; l.maxStoryValue = 2; });
+        var other = With<CurrentLevelTint>("Level3", l => l.Level = 3);
+        Engine.RunFrame();
+
+        Assert.Equal((1920, 1080, mobile), (Screen.width, Screen.height, Screen.fullScreen));
+        Assert.True(frame);
+        Assert.False(narrowFrame);
+        Assert.Equal(mobile, onMobile.activeSelf);
+        Assert.Equal((true, false), (small.activeSelf, big.activeSelf));
+        Assert.Equal((!mobile, mobile), (dragHint.activeSelf, touchHint.activeSelf));
+        Assert.Equal(!mobile, pcObject.activeSelf);
+        Assert.Equal(mobile, notOnPc.activeSelf);
+        float k = mobile ? 1f : 0.7f;
+        Assert.Equal((k, new Vector2(100 * k, 50 * k)), (scaled.transform.localScale.x, C<RectTransform>(scaled).anchoredPosition));
+        Assert.Equal(new Vector2(70, 35), C<RectTransform>(bag).anchoredPosition);
+        Assert.Equal((18, true, 11, 20), (C<Text>(text).fontSize, C<Text>(text).resizeTextForBestFit, C<Text>(text).resizeTextMinSize, C<Text>(text).resizeTextMaxSize));
+        Assert.Equal((17.5f, true, 11.4f, 20f), (C<TextMeshProUGUI>(tmp).fontSize, C<TextMeshProUGUI>(tmp).enableAutoSizing, C<TextMeshProUGUI>(tmp).fontSizeMin, C<TextMeshProUGUI>(tmp).fontSizeMax));
+        Assert.Equal(mobile, globals.GetFsmBool("Portrait").Value);
+        Assert.Equal((true, false), (C<Animator>(current).GetBool("Current"), C<Animator>(other).GetBool("Current")));
+
+        SceneManager.RegisterScene("Next", null);
+        SceneManager.LoadScene("Next");
+        Engine.RunFrame();
+        Assert.True(frame);
+        Assert.False(adjust);
+    }
+
+    // ---- rules the jobs rest on ----
+
+    [Theory]
+    [InlineData(1f, 0f)]
+    [InlineData(0.1f, -20f)]
+    [InlineData(0.5f, -6.0206f)]
+    public void Rule_DecibelConversion_BothWays(float linear, float db)
+    {
+        Assert.Equal(db, AudioMetrics.LinearToDecibel(linear), 3);
+        Assert.Equal(db, SettingsMenu.GetDecibelVolume(linear), 3);
+        Assert.Equal(linear, AudioMetrics.DecibelToLinear(db), 4);
+        Assert.Equal(linear, SettingsMenu.GetNormalizedVolume(db), 4);
+    }
+
+    [Theory]
+    [InlineData(0f)]
+    [InlineData(-0.5f)]
+    public void Rule_DecibelConversion_NoLogarithmBelowZero_FloorsAtMinus144(float linear)
+    {
+        Assert.Equal(-144f, AudioMetrics.LinearToDecibel(linear));
+        Assert.Equal(-144f, SettingsMenu.GetDecibelVolume(linear));
+        Assert.Equal(0, Mathf.RoundToInt(SettingsMenu.GetNormalizedVolume(-144f) * 10));
+    }
+
+    public static IEnumerable<object[]> Sequences => new[]
+    {
+        new object[] { Unlock.Prepend(KeyCode.X), true },
+        new object[] { Unlock.Take(5).Concat(Unlock), true },
+        new object[] { Unlock.Take(9).Append(KeyCode.B), false },
+        new object[] { Unlock.Skip(1), false },
+        new object[] { Unlock.Take(9).Append(KeyCode.X).Append(KeyCode.A), false },
+    };
+
+    [Theory]
+    [MemberData(nameof(Sequences))]
+    public void Rule_DebugSequence_MatchesTheLastTenKeysOnly_AndLockedKeysDoNothing(IEnumerable<KeyCode> keys, bool unlocked)
+    {
+        Obj("Scene");
+        Input0();
+        Obj("Cheats", null, typeof(TimeController), typeof(DebugShortcuts));
+        foreach (var k in keys) Key(k);
+        Assert.Equal(unlocked, DebugShortcuts.DebugModeEnabled);
+        Key(KeyCode.F4);
+        Assert.Equal(unlocked ? 4f : 1f, Time.timeScale);
+    }
 }
