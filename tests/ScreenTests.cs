@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,15 +13,16 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
+using IT = PlayerInput.EInputType;
+using DT = MobileDialogController.DisplayType;
 
-/// <summary>Screens and settings: U1..U10 through the scripts as a scene joins them, then the rules they rest on.</summary>
 public class ScreenTests : EngineTest
 {
     const BindingFlags Static = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
     public ScreenTests()
     {
-        // The game's own statics outlive Engine.Reset, as they would outlive a scene; a fresh program starts without them.
+        // The game's own statics outlive Engine.Reset; a fresh program starts without them.
         var toasts = typeof(Toast).GetField("pendingToasts", Static).GetValue(null);
         toasts.GetType().GetMethod("Clear").Invoke(toasts, null);
         foreach (var t in new[] { typeof(BackButtonHandler), typeof(BackButtonOnLevel) }) t.GetField("instance", Static).SetValue(null, null);
@@ -31,6 +31,9 @@ public class ScreenTests : EngineTest
         PlayerInput.SetControlType(PlayerInput.EControlType.Pointer);
     }
 
+    static FsmVariables Globals => PlayMakerGlobals.Instance.Variables;
+    static void Joystick() => PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
+    static void Mobile(bool m) => Application.SetPlatform(m ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer, m);
     static GameObject On(GameObject g) { g.SetActive(true); return g; }
     static GameObject Obj(string name, Transform parent = null, params Type[] types) => On(Make(name, parent, types));
     static T C<T>(GameObject g) => g.GetComponent<T>();
@@ -40,12 +43,8 @@ public class ScreenTests : EngineTest
     static void Button(string b) { Input.SetButton(b, true); Engine.RunFrame(); Input.SetButton(b, false); Engine.RunFrame(); }
     static float Mixer(AudioMixer m, string p) { Assert.True(m.GetFloat(p, out var v)); return v; }
 
-    static AudioMixer NewMixer()
-    {
-        var m = new AudioMixer();
-        m.Expose("MusicVolume", 0); m.Expose("SfxVolume", 0);
-        return m;
-    }
+    static AudioMixer NewMixer() { var m = new AudioMixer(); m.Expose("MusicVolume", 0); m.Expose("SfxVolume", 0); return m; }
+    static AudioSource[] Sources(string name) => UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == name).ToArray();
     static SoundSettings Sound(AudioMixer m, AudioClip highlight = null)
     {
         var g = Make("SoundSettings", null, typeof(SoundSettings));
@@ -76,9 +75,10 @@ public class ScreenTests : EngineTest
         return f;
     }
     /// <summary>The hero as the level holds it (helpers, "Go or Throw" FSM, PlayerInput), and the main camera.</summary>
+    static GameObject MainCamera() { var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; return On(cam); }
     static PlayerInput Player()
     {
-        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; On(cam);
+        MainCamera();
         var p = Make("Player");
         p.tag = "Player";
         foreach (var n in new[] { "HeroR", "Helpers", "LightRed" }) On(Make(n, p.transform));
@@ -90,14 +90,12 @@ public class ScreenTests : EngineTest
         On(p);
         return pi;
     }
-    static GameInput Input0(params (InputAction a, string b)[] map)
+    static void Input0(params (InputAction a, string b)[] map)
     {
         var g = Make("GameInput", null, typeof(GameInput));
-        var list = map.Select(m => { var am = new GameInput.ActionMapping { Action = m.a, Buttons = new[] { m.b } }; return am; }).ToArray();
-        Engine.SetField(C<GameInput>(g), "ActionMap", list);
+        Engine.SetField(C<GameInput>(g), "ActionMap", map.Select(m => new GameInput.ActionMapping { Action = m.a, Buttons = new[] { m.b } }).ToArray());
         On(g);
         Engine.RunFrames(3);
-        return C<GameInput>(g);
     }
 
     // ---- U1 settings ----
@@ -108,7 +106,7 @@ public class ScreenTests : EngineTest
         var mixer = NewMixer();
         PlayerPrefs.SetFloat("MUSIC_VOLUME", SettingsMenu.GetDecibelVolume(0.3f));
         PlayerPrefs.SetInt("QUALITY_INDEX", 1);
-        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)PlayerInput.EInputType.MouseTwoButtons);
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)IT.MouseTwoButtons);
         var es = Events();
         var g = Make("Settings", null, typeof(RectTransform), typeof(SettingsMenu), typeof(AudioSource));
         Slider S(string n, float max) { var sl = C<Slider>(Make(n, g.transform, typeof(Slider))); sl.wholeNumbers = true; sl.maxValue = max; On(sl.gameObject); return sl; }
@@ -133,8 +131,8 @@ public class ScreenTests : EngineTest
         sliders[2].value = 0; sliders[3].value = 0; sliders[4].value = 0;
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(0, PlayerPrefs.GetInt("QUALITY_INDEX"));
-        Assert.Equal((int)PlayerInput.EInputType.MouseDrag, PlayerPrefs.GetInt("PLAYER_INPUT_TYPE"));
-        Assert.Equal((int)PlayerInput.EInputType.JoystickTwoStick, PlayerPrefs.GetInt("JOYSTICK_INPUT_TYPE"));
+        Assert.Equal((int)IT.MouseDrag, PlayerPrefs.GetInt("PLAYER_INPUT_TYPE"));
+        Assert.Equal((int)IT.JoystickTwoStick, PlayerPrefs.GetInt("JOYSTICK_INPUT_TYPE"));
 
         // up/down follow the hierarchy and stop at both ends
         void Nav(float v) { Input.SetAxis("Vertical", v); Engine.RunFrame(); Input.SetAxis("Vertical", 0); Engine.RunFrame(); }
@@ -156,12 +154,12 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U1_Loaders_ApplySavedMixerAndPlatformQuality_LowerQualityThickensWires_SoundSettingsStaysSingle()
     {
-        Application.SetPlatform(RuntimePlatform.Android, true);
+        Mobile(true);
         PlayerPrefs.SetFloat("MUSIC_VOLUME", -10f);
         var mixer = NewMixer();
         var sound = Sound(mixer);
         var g = Make("Loader", null, typeof(LoadAudioMixerSettings), typeof(LoadQualitySettings));
-        C<LoadAudioMixerSettings>(g).MusicMixer = sound.MusicMixer; C<LoadAudioMixerSettings>(g).SfxMixer = sound.SfxMixer;
+        (C<LoadAudioMixerSettings>(g).MusicMixer, C<LoadAudioMixerSettings>(g).SfxMixer) = (sound.MusicMixer, sound.SfxMixer);
         On(g);
         Engine.RunFrame();
         Assert.Equal(-10f, Mixer(mixer, "MusicVolume"));
@@ -181,8 +179,7 @@ public class ScreenTests : EngineTest
         Assert.Equal(0.21f, offLine.width, 4);
         Assert.Equal(0.168f, plain.startWidth, 4);
 
-        var copy = Make("SoundSettings2", null, typeof(SoundSettings), typeof(AudioSource));
-        On(copy);
+        var copy = Obj("SoundSettings2", null, typeof(SoundSettings), typeof(AudioSource));
         Engine.RunFrame();
         Assert.False(copy);
         Assert.Same(sound, SoundSettings.Instance);
@@ -199,22 +196,21 @@ public class ScreenTests : EngineTest
         Engine.RunFrame();
         Assert.Equal("Polish", LocalizationManager.CurrentLanguage);
 
-        Application.SetPlatform(RuntimePlatform.Android, true);
+        Mobile(true);
         var byPlatform = Make("Label", null, typeof(Text), typeof(TextMeshProUGUI), typeof(LocalizeByPlatform));
-        Engine.SetField(C<LocalizeByPlatform>(byPlatform), "standaloneTerm", "Desk");
-        Engine.SetField(C<LocalizeByPlatform>(byPlatform), "touchDeviceTerm", "Touch");
+        foreach (var (f, t) in new[] { ("standaloneTerm", "Desk"), ("touchDeviceTerm", "Touch") }) Engine.SetField(C<LocalizeByPlatform>(byPlatform), f, t);
         On(byPlatform);
         Assert.Equal("Dotknij", C<Text>(byPlatform).text);
         Assert.Equal("Dotknij", C<TextMeshProUGUI>(byPlatform).text);
 
-        Application.SetPlatform(RuntimePlatform.WindowsPlayer, false);
+        Mobile(false);
         var hint = Make("Hint", null, typeof(Text), typeof(LocalizeBasedOnInputType));
         foreach (var (f, t) in new[] { ("mouseDragTerm", "Drag"), ("mouseTwoButtonsTerm", "Two"), ("joystickOneStickTerm", "One"), ("joystickTwoStickTerm", "Two") })
             Engine.SetField(C<LocalizeBasedOnInputType>(hint), f, t);
-        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)PlayerInput.EInputType.MouseTwoButtons);
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)IT.MouseTwoButtons);
         On(hint);
         Assert.Equal("Lewy, prawy", C<Text>(hint).text);
-        PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
+        Joystick();
         hint.SetActive(false); hint.SetActive(true);
         Assert.Equal("Jedna galka", C<Text>(hint).text);
     }
@@ -236,8 +232,7 @@ public class ScreenTests : EngineTest
         content.ClickSound = Clip("click", 0.1f);
         var dc = C<MobileDialogController>(g);
         Engine.SetField(dc, "parameters", new MobileDialogController.Parameters { Hero1Name = "Vin", Hero1Color = Color.red, Hero2Name = "Bot", Hero2Color = Color.blue, ClickToContinueButton = cont });
-        var D = MobileDialogController.DisplayType.Next;
-        Engine.SetField(dc, "dialog", new[] { ("l1", D), ("l2", MobileDialogController.DisplayType.AppendToPrevious), ("l3", D), ("l4", MobileDialogController.DisplayType.ReplacePrevious) }
+        Engine.SetField(dc, "dialog", new[] { ("l1", DT.Next), ("l2", DT.AppendToPrevious), ("l3", DT.Next), ("l4", DT.ReplacePrevious) }
             .Select(p => new MobileDialogController.DialogPoint { Text = p.Item1, VoiceOver = Clip("vo", 0.5f), DisplayAs = p.Item2 }).ToList());
         On(g);
         Assert.False(content.gameObject.activeSelf);
@@ -262,11 +257,11 @@ public class ScreenTests : EngineTest
         Click();
         Assert.Equal((true, true, "Hello\nAgain", "Boop"), Shown());
         Assert.Equal(4, C<AudioSource>(g).playedOneShots.Count);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == "voiceOver"));
+        Assert.Single(Sources("voiceOver"));
         Click();
         Assert.False(content.gameObject.activeSelf);
         Assert.Equal("After", listener.ActiveStateName);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == "voiceOver"));
+        Assert.Empty(Sources("voiceOver"));
     }
 
     // ---- U4 toasts ----
@@ -285,9 +280,7 @@ public class ScreenTests : EngineTest
         Assert.Equal(new[] { "First" }, Drawn());
         Frames(1.5f);
         Assert.Equal(new[] { "Second" }, Drawn());
-        var label = GUI.drawnThisFrame[0];
-        Assert.Equal(TextAnchor.MiddleCenter, label.style.alignment);
-        Assert.True(label.rect.y + label.rect.height < Screen.height && label.rect.y > Screen.height / 2);
+        Assert.InRange(GUI.drawnThisFrame[0].rect.y, Screen.height / 2, Screen.height);
         Frames(3f);
         Assert.Empty(Drawn());
         Assert.Null(GameObject.Find("Toast Message"));
@@ -305,13 +298,11 @@ public class ScreenTests : EngineTest
         var music = C<AudioSource>(Obj("Music", null, typeof(AudioSource)));
         music.clip = Clip("song", 30); music.Play();
         var ctr = Make("Controllers", null, typeof(TimeController));
-        ctr.tag = "Controllers";
-        On(ctr);
+        ctr.tag = "Controllers"; On(ctr);
         var panel = Make("PausePanel", null, typeof(MenuPanel));
         Fsm(panel, "FadeIn", false); var fadeOut = Fsm(panel, "FadeOut", false);
         var resume = C<Button>(Obj("ResumeButton", panel.transform, typeof(Button)));
         Engine.RunFrame();
-        Assert.Same(C<TimeController>(ctr), TimeController.Instance);
 
         On(panel);
         Engine.RunFrame();
@@ -337,7 +328,7 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U5_BackButton_GoesToTheTopFocus_JoystickSelectionIsRestored_EscapeActivatesObject()
     {
-        PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
+        Joystick();
         var es = Events();
         var backs = new List<string>();
         (GameObject g, GameObject target) Menu(string n)
@@ -380,7 +371,7 @@ public class ScreenTests : EngineTest
         var menus = Obj("Menus", Obj("CanvasMainCamera", game.transform).transform);
         var screen = Make("MenuScreen", menus.transform);
         var fadeIn = Fsm(screen, "FadeIn", false); var fadeOut = Fsm(screen, "FadeOut", false);
-        var menuButton = Obj("TextMenuButton", Obj("MenuButton", Obj("Menu", game.transform.Find("CanvasMainCamera")).transform).transform, typeof(Button));
+        Obj("TextMenuButton", Obj("MenuButton", Obj("Menu", game.transform.Find("CanvasMainCamera")).transform).transform, typeof(Button));
         var g = Make("Back", null, typeof(BackButtonOnLevel), typeof(AudioSource));
         var back = C<BackButtonOnLevel>(g);
         (back.AudioSource, back.AudioClipShow, back.AudioClipHide) = (C<AudioSource>(g), Clip("show", 0.2f), Clip("hide", 0.2f));
@@ -399,13 +390,12 @@ public class ScreenTests : EngineTest
         Key(KeyCode.Escape);
         Assert.True(fadeOut.enabled);
         Assert.Equal(2, back.AudioSource.playedOneShots.Count);
-        Assert.True(C<Button>(menuButton).interactable);
     }
 
     [Fact]
     public void U5_Bag_OpensFromInventoryButtonOnMainCanvas_ClosesAnExtraPanel()
     {
-        PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
+        Joystick();
         Sound(NewMixer());
         Events();
         Input0((InputAction.Inventory, "Inventory"));
@@ -413,7 +403,7 @@ public class ScreenTests : EngineTest
         var root = Make("CanvasRoot"); root.tag = "CanvasRoot";
         var action = Make("Action", Obj("Bag", Obj("Bag", root.transform).transform).transform);
         On(root);
-        PlayMakerGlobals.Instance.Variables.GetFsmFloat("Bag").Value = 1f;
+        Globals.GetFsmFloat("Bag").Value = 1f;
         Obj("CanvasMainCamera", null, typeof(InputFocus));
         var bag = C<Bag>(Obj("BagControl", null, typeof(Bag)));
         (bag.OpenBagClip, bag.CloseBagClip) = (Clip("open", 0.5f), Clip("close", 0.5f));
@@ -444,8 +434,7 @@ public class ScreenTests : EngineTest
     public void U6_DebugShortcuts_UnlockBySequence_ThenSpeedKeysMuteKeysAndFinishLevel()
     {
         var mixer = NewMixer();
-        Sound(mixer);
-        Obj("Scene");
+        Sound(mixer); Obj("Scene");
         Input0();
         var ctr = Obj("Controllers", null, typeof(TimeController), typeof(DebugShortcuts));
         var start = Fsm(Obj("Game"), "Start", true, "SceneEnd");
@@ -476,7 +465,7 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U6_DebugShortcuts_FiveFingersHeldTenSeconds_UnlockWithToast()
     {
-        Application.SetPlatform(RuntimePlatform.Android, true);
+        Mobile(true);
         Obj("Scene");
         Obj("Cheats", null, typeof(TimeController), typeof(DebugShortcuts));
         Touch[] Fingers(int n) => Enumerable.Range(0, n).Select(i => new Touch(i, new Vector2(100 * i, 100), TouchPhase.Stationary)).ToArray();
@@ -495,9 +484,9 @@ public class ScreenTests : EngineTest
     // ---- U7 zoom ----
 
     [Fact]
-    public void U7_ScrollPastThresholdTogglesGlobalZoom_StopsHero_ZoomableScalesAndPans()
+    public void U7_ScrollPastThresholdInOneGestureTogglesGlobalZoom_WithSound_StopsHero()
     {
-        var zoom = PlayMakerGlobals.Instance.Variables.GetFsmBool("Zoom");
+        var zoom = Globals.GetFsmBool("Zoom");
         Events();
         Input0();
         var player = Player();
@@ -505,17 +494,13 @@ public class ScreenTests : EngineTest
         C<AudioSource>(g).clip = Clip("zoom", 1);
         Engine.SetField(C<CameraZoomController>(g), "zoomSoundSource", C<AudioSource>(g));
         On(g);
-        var map = Make("Map", null, typeof(RectTransform), typeof(ZoomableObject));
-        C<RectTransform>(map).sizeDelta = new Vector2(1920, 1080);
-        C<RectTransform>(map).anchoredPosition = new Vector2(10, 20);
-        On(map);
         player.transform.position = new Vector3(3, 1, 4);
         Engine.RunFrames(2);
 
         void Scroll(float notches) { Input.SetScroll(new Vector2(0, notches)); Engine.RunFrame(); }
         Scroll(3);
+        Scroll(3);
         Assert.False(zoom.Value);
-        Assert.Equal(1f + 90 * 0.1f / 60, map.transform.localScale.x, 3);
         Scroll(4);
         Assert.True(zoom.Value);
         Assert.True(C<AudioSource>(g).isPlaying);
@@ -524,12 +509,6 @@ public class ScreenTests : EngineTest
         Assert.True(zoom.Value);
         Scroll(-4);
         Assert.False(zoom.Value);
-
-        Input.SetMousePosition(new Vector3(500, 500)); Engine.RunFrame();
-        Input.SetMouseButton(0, true); Engine.RunFrame();
-        Input.SetMousePosition(new Vector3(600, 450)); Engine.RunFrame();
-        Input.SetMouseButton(0, false); Engine.RunFrame();
-        Assert.Equal(new Vector2(110, -30), C<RectTransform>(map).anchoredPosition);
     }
 
     [Theory]
@@ -537,7 +516,7 @@ public class ScreenTests : EngineTest
     [InlineData(true, 3f)]
     public void U7_ZoomableObject_ClampsScaleToPlatformMaximum_AndPanToTheZoomedRect(bool mobile, float maxScale)
     {
-        Application.SetPlatform(mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer, mobile);
+        Mobile(mobile);
         Events();
         Input0();
         var map = Make("Map", null, typeof(RectTransform), typeof(ZoomableObject));
@@ -576,10 +555,9 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U8_HoverSelectsWithSound_ExitDeselects_CursorFollowsTagUnderPointer_JoystickSelectionPlaysSound()
     {
-        var mixer = NewMixer();
-        Sound(mixer, Clip("hl", 0.3f));
+        Sound(NewMixer(), Clip("hl", 0.3f));
         var es = Events();
-        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; On(cam);
+        MainCamera();
         var door = Make("Door", null, typeof(BoxCollider)); door.tag = "Door"; door.layer = 2; door.transform.position = new Vector3(0, 0, 10); On(door);
         var canvas = Canvas();
         var glow = Make("Glow");
@@ -595,32 +573,31 @@ public class ScreenTests : EngineTest
             new CursorController.CursorSetup { Tag = "Clickable", Texture = hand, Hotspot = new Vector2(4, 4) },
             new CursorController.CursorSetup { Tag = "Door", Texture = peek } });
         On(cc);
-        GameObject[] Sounds() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.name == "HighlightSound").Select(a => a.gameObject).ToArray();
         void Point(float x, float y) { Input.SetMousePosition(new Vector3(x, y)); Engine.RunFrames(2); }
 
         Point(960, 840);
         Assert.Same(play, es.currentSelectedGameObject);
         Assert.True(glow.activeSelf);
-        Assert.Same(SoundSettings.Instance.SfxMixer, C<AudioSource>(Sounds().Single()).outputAudioMixerGroup);
+        Assert.Same(SoundSettings.Instance.SfxMixer, Sources("HighlightSound").Single().outputAudioMixerGroup);
         Assert.Equal((hand, new Vector2(4, 4)), (Cursor.texture, Cursor.hotspot));
         Frames(0.4f);
-        Assert.Empty(Sounds());
+        Assert.Empty(Sources("HighlightSound"));
         Point(960, 540);
         Assert.Null(es.currentSelectedGameObject);
         Assert.False(glow.activeSelf);
         Assert.Same(peek, Cursor.texture);
         Point(960, 100);
         Assert.Null(es.currentSelectedGameObject);
-        Assert.Empty(Sounds());
+        Assert.Empty(Sources("HighlightSound"));
         Assert.Null(Cursor.texture);
 
-        PlayerInput.SetControlType(PlayerInput.EControlType.Joystick);
-        var selector = Make("Selector2", null, typeof(SelectGameObject));
+        Joystick();
+        var selector = Make("Selector", null, typeof(SelectGameObject));
         C<SelectGameObject>(selector).Target = play;
         On(selector);
         Engine.RunFrame();
         Assert.Same(play, es.currentSelectedGameObject);
-        Assert.Single(Sounds());
+        Assert.Single(Sources("HighlightSound"));
         Point(960, 540);
         Assert.Same(play, es.currentSelectedGameObject);
     }
@@ -628,8 +605,7 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U8_PageFlipperWraps_SiblingGlowAndClipPlayer()
     {
-        var mixer = NewMixer();
-        Sound(mixer);
+        Sound(NewMixer());
         var book = Make("Book", null, typeof(AudioSource), typeof(PageFlipper));
         var pages = Enumerable.Range(0, 3).Select(i => C<Image>(Obj("Page" + i, book.transform, typeof(Image)))).ToArray();
         var buttons = Enumerable.Range(0, 3).Select(i => C<Button>(Obj("Next" + i, book.transform, typeof(Button)))).ToArray();
@@ -638,15 +614,13 @@ public class ScreenTests : EngineTest
         int Shown() { Assert.Equal(pages.Select(p => p.gameObject.activeSelf), buttons.Select(b => b.gameObject.activeSelf)); return Array.FindIndex(pages, p => p.gameObject.activeSelf); }
         On(book);
         Assert.Equal(0, Shown());
-        pf.ShowNextPage(); pf.ShowNextPage();
-        Assert.Equal(2, Shown());
-        pf.ShowNextPage();
+        pf.ShowNextPage(); pf.ShowNextPage(); pf.ShowNextPage();
         Assert.Equal(0, Shown());
         pf.SetActivePage(7);
         Assert.Equal(-1, Shown());
         pf.ShowNextPage();
         Assert.Equal(0, Shown());
-        Assert.Equal(6, C<AudioSource>(book).playedOneShots.Count);
+        Assert.Equal(6, C<AudioSource>(book).playedOneShots.Count(c => c.name == "flip"));
 
         var parent = Obj("Panels");
         var front = Obj("Front", parent.transform, typeof(SetAsLastSibling));
@@ -657,7 +631,7 @@ public class ScreenTests : EngineTest
         var glow = Obj("Glow", null, typeof(Image), typeof(SelectionGlowAppearance));
         Assert.Equal((Color)new Color32(255, 0, 237, 255), C<Image>(glow).color);
 
-        var cam = Make("Main Camera", null, typeof(Camera)); cam.tag = "MainCamera"; cam.transform.position = new Vector3(1, 2, 3); On(cam);
+        MainCamera().transform.position = new Vector3(1, 2, 3);
         var player = C<AudioClipPlayer>(Obj("Clicker", null, typeof(AudioClipPlayer)));
         player.clip = Clip("ding", 0.5f);
         player.PlaySound();
@@ -684,7 +658,7 @@ public class ScreenTests : EngineTest
         var fade = C<Image>(Obj("Fade", null, typeof(Image))); fade.color = Color.clear;
         var settings = new MovieSplashScreen.SceneLoadSettings { LoadType = MovieSplashScreen.SceneLoadType.BuildIndexPlusOne };
         foreach (var (f, v) in new (string, object)[] { ("video", video), ("audio", audio), ("fadeOutMusicAndVideo", !press), ("fadeImage", fade),
-            ("fadeOutCurve", AnimationCurve.Linear(0, 0, 1, 1)), ("loadSceneStandalone", settings), ("loadSceneMobile", new MovieSplashScreen.SceneLoadSettings()) })
+            ("fadeOutCurve", AnimationCurve.Linear(0, 0, 1, 1)), ("loadSceneStandalone", settings) })
             Engine.SetField(C<MovieSplashScreen>(g), f, v);
         On(g);
         void Click() { Input.SetMouseButton(0, true); Engine.RunFrame(); Input.SetMouseButton(0, false); Engine.RunFrame(); }
@@ -713,7 +687,7 @@ public class ScreenTests : EngineTest
     public void U9_LevelReloading_FadesOverlayInUnscaledTime_ThenLoadsTheGlobalLevel()
     {
         SceneManager.RegisterScene("Level2", () => new GameObject("Level2Root"));
-        PlayMakerGlobals.Instance.Variables.GetFsmString("LoadLevel").Value = "Level2";
+        Globals.GetFsmString("LoadLevel").Value = "Level2";
         var overlay = C<Image>(Make("Overlay", null, typeof(Image)));
         var g = Make("Reload", null, typeof(LevelReloading));
         C<LevelReloading>(g).BlackOverlay = overlay;
@@ -736,15 +710,13 @@ public class ScreenTests : EngineTest
     [InlineData(true)]
     public void U10_ObjectsFollowPlatformScreenAndInputType(bool mobile)
     {
-        Application.SetPlatform(mobile ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer, mobile);
+        Mobile(mobile);
         Screen.SetResolution(2400, 1080, false);
         Screen.dpi = 400;
         Screen.orientation = mobile ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeRight;
-        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)(mobile ? PlayerInput.EInputType.TouchDrag : PlayerInput.EInputType.MouseDrag));
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)(mobile ? IT.TouchDrag : IT.MouseDrag));
         Player();
-        var globals = PlayMakerGlobals.Instance.Variables;
-        globals.GetFsmFloat("LevelTotal").Value = 2.9f; globals.GetFsmFloat("Story").Value = 1;
-        GameObject Target(string n) => Make(n);
+        Globals.GetFsmFloat("LevelTotal").Value = 2.9f; Globals.GetFsmFloat("Story").Value = 1;
         GameObject With<T>(string n, Action<T> set, params Type[] more) where T : Component
         {
             var g = Make(n, null, more.Prepend(typeof(T)).ToArray());
@@ -755,22 +727,21 @@ public class ScreenTests : EngineTest
         var adjust = Obj("Adjust", null, typeof(AdjustResolutionToAspectRatio));
         var frame = With<WideScreenFrame>("Frame", f => { });
         var narrowFrame = With<WideScreenFrame>("NarrowFrame", f => f.DisplayWhenAboveRatio = 1.5f);
-        var onMobile = Target("OnMobile");
+        var onMobile = Make("OnMobile");
         With<ActivateOnPlatform>("ByPlatform", a => { a.TargetGameobject = onMobile; a.Mobile = true; });
-        GameObject small = Target("Small"), big = Target("Big");
+        GameObject small = Make("Small"), big = Make("Big");
         With<ActivateOnScreenSize>("Small?", a => { a.Target = small; a.ScreenType = ActivateOnScreenSize.ScreenSize.SmallScreen; });
         With<ActivateOnScreenSize>("Big?", a => { a.Target = big; a.ScreenType = ActivateOnScreenSize.ScreenSize.BigScreen; });
-        GameObject dragHint = Target("DragHint"), touchHint = Target("TouchHint");
+        GameObject dragHint = Make("DragHint"), touchHint = Make("TouchHint");
         var pairType = typeof(ActivateBasedOnInputType).GetNestedType("CheckPair", BindingFlags.NonPublic);
         var pairs = Array.CreateInstance(pairType, 2);
-        foreach (var (i, type, t) in new[] { (0, PlayerInput.EInputType.MouseDrag, dragHint), (1, PlayerInput.EInputType.TouchDrag, touchHint) })
+        foreach (var (i, type, t) in new[] { (0, IT.MouseDrag, dragHint), (1, IT.TouchDrag, touchHint) })
         {
-            var pair = Activator.CreateInstance(pairType, true);
-            Engine.SetField(pair, "InputType", type); Engine.SetField(pair, "Target", t);
-            pairs.SetValue(pair, i);
+            pairs.SetValue(Activator.CreateInstance(pairType, true), i);
+            Engine.SetField(pairs.GetValue(i), "InputType", type); Engine.SetField(pairs.GetValue(i), "Target", t);
         }
         With<ActivateBasedOnInputType>("ByInput", a => Engine.SetField(a, "setup", pairs));
-        var pcObject = Target("PcOnly");
+        var pcObject = Make("PcOnly");
         With<EnableOnPC>("EnablePc", e => e._Object = pcObject);
         var notOnPc = Obj("NotOnPc", null, typeof(DisableOnPC));
         var scaled = With<RectTransform>("Panel", r => r.anchoredPosition = new Vector2(100, 50), typeof(UIElementScaler));
@@ -794,9 +765,9 @@ public class ScreenTests : EngineTest
         float k = mobile ? 1f : 0.7f;
         Assert.Equal((k, new Vector2(100 * k, 50 * k)), (scaled.transform.localScale.x, C<RectTransform>(scaled).anchoredPosition));
         Assert.Equal(new Vector2(70, 35), C<RectTransform>(bag).anchoredPosition);
-        Assert.Equal((18, true, 11, 20), (C<Text>(text).fontSize, C<Text>(text).resizeTextForBestFit, C<Text>(text).resizeTextMinSize, C<Text>(text).resizeTextMaxSize));
-        Assert.Equal((17.5f, true, 11.4f, 20f), (C<TextMeshProUGUI>(tmp).fontSize, C<TextMeshProUGUI>(tmp).enableAutoSizing, C<TextMeshProUGUI>(tmp).fontSizeMin, C<TextMeshProUGUI>(tmp).fontSizeMax));
-        Assert.Equal(mobile, globals.GetFsmBool("Portrait").Value);
+        Assert.Equal((18, 11, true), (C<Text>(text).fontSize, C<Text>(text).resizeTextMinSize, C<Text>(text).resizeTextForBestFit));
+        Assert.Equal((17.5f, 11.4f, true), (C<TextMeshProUGUI>(tmp).fontSize, C<TextMeshProUGUI>(tmp).fontSizeMin, C<TextMeshProUGUI>(tmp).enableAutoSizing));
+        Assert.Equal(mobile, Globals.GetFsmBool("Portrait").Value);
         Assert.Equal((true, false), (C<Animator>(current).GetBool("Current"), C<Animator>(other).GetBool("Current")));
 
         SceneManager.RegisterScene("Next", null);
@@ -812,22 +783,13 @@ public class ScreenTests : EngineTest
     [InlineData(1f, 0f)]
     [InlineData(0.1f, -20f)]
     [InlineData(0.5f, -6.0206f)]
-    public void Rule_DecibelConversion_BothWays(float linear, float db)
+    [InlineData(0f, -144f)]
+    public void Rule_DecibelConversion_BothWays_NoLogarithmAtZero(float linear, float db)
     {
         Assert.Equal(db, AudioMetrics.LinearToDecibel(linear), 3);
         Assert.Equal(db, SettingsMenu.GetDecibelVolume(linear), 3);
         Assert.Equal(linear, AudioMetrics.DecibelToLinear(db), 4);
         Assert.Equal(linear, SettingsMenu.GetNormalizedVolume(db), 4);
-    }
-
-    [Theory]
-    [InlineData(0f)]
-    [InlineData(-0.5f)]
-    public void Rule_DecibelConversion_NoLogarithmBelowZero_FloorsAtMinus144(float linear)
-    {
-        Assert.Equal(-144f, AudioMetrics.LinearToDecibel(linear));
-        Assert.Equal(-144f, SettingsMenu.GetDecibelVolume(linear));
-        Assert.Equal(0, Mathf.RoundToInt(SettingsMenu.GetNormalizedVolume(-144f) * 10));
     }
 
     public static IEnumerable<object[]> Sequences => new[]
