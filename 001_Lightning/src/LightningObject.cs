@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System;
 using Lightning.Strike;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using Lightning.Interfaces;
 
 namespace Lightning

@@ -1,0 +1,10 @@
+namespace Lightning.Enums
+{
+    public enum UpdateType
+    {
+        StandartTime,
+        UnscaledTime,
+        System,
+        CustomTimer
+    }
+}

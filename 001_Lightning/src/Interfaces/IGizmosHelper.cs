@@ -1,0 +1,7 @@
+namespace Lightning.Interfaces
+{
+    public interface IGizmosHelper
+    {
+        string GizmosIconPath { get; }
+    }
+}
