@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+    public enum TextAlignmentOptions { TopLeft, Center }
 
     public abstract class TMP_Text : MaskableGraphic
     {

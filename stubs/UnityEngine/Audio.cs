@@ -20,7 +20,7 @@ namespace UnityEngine
         public AudioClip clip;
         public AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1f, pitch = 1f, spatialBlend;
-        public bool loop, playOnAwake = true, mute;
+        public bool loop, playOnAwake = true;
         public float time;
         bool playing, paused;
         readonly List<(AudioClip clip, float left)> shots = new List<(AudioClip, float)>();
@@ -62,19 +62,13 @@ namespace UnityEngine.Audio
     public class AudioMixer : Object
     {
         readonly Dictionary<string, float> exposed = new Dictionary<string, float>();
-        readonly Dictionary<string, float> defaults = new Dictionary<string, float>();
-        public void Expose(string name, float value) { exposed[name] = value; defaults[name] = value; }
+        public void Expose(string name, float value) => exposed[name] = value;
         public bool SetFloat(string name, float value)
         {
             if (!exposed.ContainsKey(name)) return false;
             exposed[name] = value; return true;
         }
         public bool GetFloat(string name, out float value) => exposed.TryGetValue(name, out value);
-        public bool ClearFloat(string name)
-        {
-            if (!defaults.TryGetValue(name, out var d)) return false;
-            exposed[name] = d; return true;
-        }
     }
 
     public class AudioMixerGroup : Object

@@ -11,12 +11,8 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
     public class BaseEventData
     {
@@ -29,9 +25,8 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId = -1;
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position;
         public GameObject pointerEnter, pointerPress;
-        public RaycastResult pointerCurrentRaycast;
     }
 
     public struct RaycastResult
@@ -39,8 +34,6 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public BaseRaycaster module;
         public int depth, sortingOrder;
-        public Vector2 screenPosition;
-        public bool isValid => module != null && gameObject != null;
     }
 
     public abstract class UIBehaviour : MonoBehaviour
@@ -66,14 +59,7 @@ namespace UnityEngine.EventSystems
         void OnDisable() => systems.Remove(this);
         internal static void ResetStatics() => systems.Clear();
 
-        public void SetSelectedGameObject(GameObject go)
-        {
-            if (go == selected) return;
-            var old = selected; selected = go;
-            var data = new BaseEventData(this);
-            Send<IDeselectHandler>(old, h => h.OnDeselect(data));
-            Send<ISelectHandler>(go, h => h.OnSelect(data));
-        }
+        public void SetSelectedGameObject(GameObject go) => selected = go;
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
@@ -128,10 +114,9 @@ namespace UnityEngine.EventSystems
             }
             else { pos = Input.mousePosition; down = Input.GetMouseButtonDown(0); up = Input.GetMouseButtonUp(0); }
             pointer ??= new PointerEventData(this);
-            pointer.delta = pos - pointer.position; pointer.position = pos;
+            pointer.position = pos;
             var hits = new List<RaycastResult>();
             RaycastAll(pointer, hits);
-            pointer.pointerCurrentRaycast = hits.Count > 0 ? hits[0] : default;
             var target = hits.Count > 0 ? hits[0].gameObject : null;
 
             if (target != pointer.pointerEnter)
@@ -141,15 +126,9 @@ namespace UnityEngine.EventSystems
                 pointer.pointerEnter = target;
                 foreach (var g in newChain.Where(g => !oldChain.Contains(g))) Send<IPointerEnterHandler>(g, h => h.OnPointerEnter(pointer));
             }
-            if (down)
-            {
-                pointer.pressPosition = pos;
-                Send<IPointerDownHandler>(Handler<IPointerDownHandler>(target), h => h.OnPointerDown(pointer));
-                pointer.pointerPress = Handler<IPointerClickHandler>(target);
-            }
+            if (down) pointer.pointerPress = Handler<IPointerClickHandler>(target);
             if (up)
             {
-                Send<IPointerUpHandler>(Handler<IPointerUpHandler>(target), h => h.OnPointerUp(pointer));
                 var press = pointer.pointerPress; pointer.pointerPress = null;
                 if (press != null && press == Handler<IPointerClickHandler>(target)) Send<IPointerClickHandler>(press, h => h.OnPointerClick(pointer));
             }

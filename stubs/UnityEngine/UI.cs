@@ -39,10 +39,9 @@ namespace UnityEngine
         public RenderMode renderMode;
         public int sortingOrder;
         public float scaleFactor = 1f;
-        public int renderedFrames { get; private set; }
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas => isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas;
-        public static void ForceUpdateCanvases() { foreach (var c in FindObjectsOfType<Canvas>()) c.renderedFrames++; }
+        public static void ForceUpdateCanvases() { }
         internal Vector3 ScreenToWorld(Vector2 screen)
         {
             var root = rootCanvas; var r = root.GetComponent<RectTransform>().rect;
@@ -53,9 +52,10 @@ namespace UnityEngine
 
 namespace UnityEngine.UI
 {
+    // No layout groups here and rects are computed when read: a rebuild has nothing left to do.
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { layoutRoot.hasChanged = true; }
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -93,7 +93,7 @@ namespace UnityEngine.UI
             {
                 depth++;
                 if (g.canvas == canvas && g.Raycast(eventData.position))
-                    resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder, screenPosition = eventData.position });
+                    resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder });
             }
         }
     }
@@ -111,7 +111,6 @@ namespace UnityEngine.UI
         public bool interactable = true;
         public Navigation navigation = Navigation.defaultNavigation;
         public virtual bool IsInteractable() => interactable;
-        public void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
         public Selectable FindSelectableOnUp() => Find(Vector3.up, navigation.selectOnUp, Navigation.Mode.Vertical);
         public Selectable FindSelectableOnDown() => Find(Vector3.down, navigation.selectOnDown, Navigation.Mode.Vertical);
         public Selectable FindSelectableOnLeft() => Find(Vector3.left, navigation.selectOnLeft, Navigation.Mode.Horizontal);

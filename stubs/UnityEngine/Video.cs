@@ -12,12 +12,11 @@ namespace UnityEngine.Video
     {
         public delegate void EventHandler(VideoPlayer source);
         public VideoClip clip;
-        public bool isLooping, playOnAwake = true;
-        public event EventHandler started, loopPointReached;
+        public bool playOnAwake = true;
+        public event EventHandler started;
         bool playing, begun;
         float startTime;
         public bool isPlaying => playing;
-        public double time => playing && begun ? Time.unscaledTime - startTime : 0;
 
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() => Stop();
@@ -32,11 +31,7 @@ namespace UnityEngine.Video
         {
             if (!playing) return;
             if (!begun) { begun = true; startTime = Time.unscaledTime; started?.Invoke(this); return; }
-            if (Time.unscaledTime > startTime + (float)clip.length)
-            {
-                loopPointReached?.Invoke(this);
-                if (isLooping) startTime = Time.unscaledTime; else Stop();
-            }
+            if (Time.unscaledTime > startTime + (float)clip.length) Stop();
         }
     }
 }
