@@ -118,7 +118,7 @@ public class ScreenTests : EngineTest
         On(g);
         Engine.RunFrame();
 
-        // saved 0.3 linear and the 0.6 default on a 0..10 slider, quality 1, right mouse layout, left (default) joystick layout
+        // saved 0.3 and default 0.6 on 0..10, quality 1, right mouse, default (left) joystick
         Assert.Equal(new[] { 3f, 6f, 1f, 1f, 1f }, sliders.Select(x => x.value));
         Assert.Empty(menu.AudioSource.playedOneShots);
 
@@ -251,6 +251,7 @@ public class ScreenTests : EngineTest
         Frames(2f);
         Assert.Equal((true, false, "Hello", ""), Shown());
         Click();
+        Assert.Equal("Click2ContinueOff", listener.ActiveStateName);
         Assert.Equal((true, false, "Hello\nAgain", ""), Shown());
         Click();
         Assert.Equal((true, true, "Hello\nAgain", "Beep"), Shown());
