@@ -16,9 +16,8 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        protected readonly EventSystem eventSystem;
+        public readonly EventSystem eventSystem;
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public GameObject selectedObject => eventSystem != null ? eventSystem.currentSelectedGameObject : null;
     }
 
     public class PointerEventData : BaseEventData
