@@ -9,6 +9,7 @@ public class CoreTests : EngineTest
         var scene = new GameObject("Scene");
         var ambience = new GameObject("Ambience", typeof(AudioSource)).GetComponent<AudioSource>();
         ambience.transform.SetParent(scene.transform);
+        ambience.clip = AudioClip.Create("Wind", 441000, 1, 44100, false);
         ambience.Play();
         var tc = new GameObject("Time").AddComponent<TimeController>();
         Assert.Equal(0f, tc.SpeedMultiplier);   // Start has not run yet: it runs before the first Update
