@@ -1,6 +1,6 @@
 // Stand-in for the engine's event system (UnityEngine.EventSystems, with the standalone input module's work):
-// written from this project's callers. Pointer is touch 0 when touching, else the mouse; navigation by the
-// "Vertical"/"Horizontal" axes, "Submit" button.
+// written from this project's callers. Pointer is touch 0 when touching, else the mouse (none on mobile);
+// navigation by the "Vertical"/"Horizontal" axes, "Submit" button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +115,7 @@ namespace UnityEngine.EventSystems
             pointer ??= new PointerEventData(this);
             pointer.position = pos;
             var hits = new List<RaycastResult>();
-            RaycastAll(pointer, hits);
+            if (Input.touchCount > 0 || !Application.isMobilePlatform) RaycastAll(pointer, hits);
             var target = hits.Count > 0 ? hits[0].gameObject : null;
 
             if (target != pointer.pointerEnter)
