@@ -1,3 +1,4 @@
+using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
@@ -79,6 +80,26 @@ public class PhysicsTests : EngineTest
             Assert.Equal(2, count);
         }
         finally { GameEventBroadcaster.EventBroadcasted -= h; }
+    }
+
+    [Theory]
+    [InlineData(10, 2.4f)]
+    [InlineData(0, 5.4f)]
+    public void MoveBombAfterPortal_StopsBeforeAWallOnLayer10_ElseAfterItsDistance(int wallLayer, float expectedX)
+    {
+        var bomb = Obj("Bomb", Vector3.zero);
+        Obj("Wall", new Vector3(4, 0, 0), layer: wallLayer).AddComponent<BoxCollider>();
+        var go = Make("Portal", null, typeof(PlayMakerFSM));
+        var fsm = go.GetComponent<PlayMakerFSM>().Fsm;
+        var move = new MoveBombAfterPortal { gameObject = bomb, direction = Vector3.right, distanceToTravel = 5f, speed = 30f, onFinished = new FsmEvent("ARRIVED") };
+        fsm.AddState("Move", move);
+        fsm.AddState("Done");
+        fsm.AddTransition("Move", "ARRIVED", "Done");
+        go.SetActive(true);
+
+        Engine.RunFrames(30, 0.02f);
+        Assert.Equal("Done", fsm.ActiveStateName);
+        Assert.Equal(expectedX, bomb.transform.position.x, 3);
     }
 
     [Theory]
