@@ -13,7 +13,7 @@ namespace Pathfinding
         protected Vector3 planned;
         protected bool hasPlan;
         float sinceRepath = float.MaxValue;
-        bool arrived;
+        bool arrived, searching;
 
         public Vector3 Velocity { get; private set; }
         protected abstract bool SearchesPath { get; }
@@ -27,7 +27,7 @@ namespace Pathfinding
             planned = Goal;
             hasPlan = true;
             arrived = false;
-            OnPathPlanned();
+            searching = true;
         }
 
         public void Teleport(Vector3 position)
@@ -44,6 +44,7 @@ namespace Pathfinding
         protected void Update()
         {
             float dt = Time.deltaTime;
+            if (searching) { searching = false; OnPathPlanned(); }
             sinceRepath += dt;
             if (SearchesPath && sinceRepath >= repathRate) UpdatePath();
             Velocity = Vector3.zero;
