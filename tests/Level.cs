@@ -32,13 +32,13 @@ public static class Level
     static GameInput.ActionMapping Map(InputAction a, params string[] buttons) => new GameInput.ActionMapping { Action = a, Buttons = buttons };
 
     // scheme: saved under the pointer or joystick key (and the control type set to match) unless save is false.
-    public static void Build(PlayerInput.EInputType scheme = PlayerInput.EInputType.MouseDrag, bool mobile = false, bool save = true, int bombs = 8)
+    public static void Build(PlayerInput.EInputType scheme = PlayerInput.EInputType.MouseDrag, bool mobile = false, bool save = true, int first = 1, int bombs = 8)
     {
         if (mobile) Application.SetPlatform(RuntimePlatform.Android, true);
         var g = FsmVariables.GlobalVariables;
         g.GetFsmInt("Bombs2UseInScene").Value = 3;
         g.GetFsmInt("BombsUsed").Value = 0;
-        g.GetFsmInt("First").Value = 1;
+        g.GetFsmInt("First").Value = first;
         g.GetFsmInt("EnemiesKilled").Value = 0;
         bool joy = scheme == PlayerInput.EInputType.JoystickOneStick || scheme == PlayerInput.EInputType.JoystickTwoStick;
         if (save) PlayerPrefs.SetInt(joy ? PlayerInput.JoystickPrefsKey : PlayerInput.InputPrefsKey, (int)scheme);
@@ -65,6 +65,7 @@ public static class Level
         Engine.SetField(Inputs, "ActionMap", new[] { Map(InputAction.Throw, "Fire1"), Map(InputAction.Back, "Cancel"),
             Map(InputAction.Inventory, "Inventory"), Map(InputAction.Interact, "Submit", "Interact") });
         gi.SetActive(true);
+        Engine.RunFrames(2, Dt);
 
         Hero = Obj("Hero", null, false, LayerMask.NameToLayer("TransparentFX"));
         Hero.tag = "Player";
@@ -129,9 +130,9 @@ public static class Level
         return trigger;
     }
 
-    public static GameObject Wall(Vector3 center, Vector3 size)
+    public static GameObject Wall(Vector3 center, Vector3 size, int layer = 10)
     {
-        var w = Obj("Wall", null, false, 10);
+        var w = Obj("Wall", null, false, layer);
         w.transform.position = center;
         w.AddComponent<BoxCollider>().size = size;
         w.SetActive(true);
