@@ -24,9 +24,9 @@ namespace Pathfinding
         public void UpdatePath()
         {
             sinceRepath = 0;
+            if (!hasPlan || Vector3.Distance(Goal, planned) > endReachedDistance) arrived = false;
             planned = Goal;
             hasPlan = true;
-            arrived = false;
             searching = true;
         }
 
@@ -52,7 +52,7 @@ namespace Pathfinding
             var p = transform.position;
             var to = new Vector3(planned.x - p.x, 0, planned.z - p.z);
             float d = to.magnitude;
-            if (d > endReachedDistance)
+            if (d > 1e-4f)
             {
                 float step = Mathf.Min(maxSpeed * dt, d);
                 transform.position = p + to / d * step;
@@ -67,18 +67,9 @@ namespace Pathfinding
     {
         Vector3 target;
         bool hasTarget;
-        UnityEvent reached;
-        int reachedOwner;
         public bool canSearchPath = true;
+        public UnityEvent targetReached = new UnityEvent();
         public Vector3 targetPosition { get { return hasTarget ? target : transform.position; } set { target = value; hasTarget = true; } }
-        public UnityEvent targetReached
-        {
-            get
-            {
-                if (reached == null || reachedOwner != GetInstanceID()) { reached = new UnityEvent(); reachedOwner = GetInstanceID(); }
-                return reached;
-            }
-        }
         protected override bool SearchesPath { get { return canSearchPath && hasTarget; } }
         protected override Vector3 Goal { get { return targetPosition; } }
         protected override void OnArrived() { targetReached.Invoke(); }
