@@ -310,8 +310,8 @@ public class HeroInputTests : EngineTest
         Frames();
         Assert.Equal(PlayerInput.EControlType.Joystick, PlayerInput.ControlType);
         Assert.Equal(T.JoystickTwoStick, Level.Player.InputType);
-        Assert.False(Cursor.visible);
-        Assert.True(blocker.activeSelf);
+        Assert.False(Cursor.visible || !PlayMakerGUI.HideCursor);
+        Assert.True(GameInput.IsOverUI());
 
         Input.SetMousePosition(new Vector2(540, 500));
         Seconds(1.1f);
@@ -323,7 +323,7 @@ public class HeroInputTests : EngineTest
         Assert.Equal(PlayerInput.EControlType.Pointer, PlayerInput.ControlType);
         Assert.Equal(T.MouseDrag, Level.Player.InputType);
         Assert.True(Cursor.visible);
-        Assert.False(blocker.activeSelf);
+        Assert.False(GameInput.IsOverUI() || blocker.activeSelf);
     }
 
     [Theory]
