@@ -140,6 +140,10 @@ public class LightningTests : EngineTest
         Assert.False(Reaches(lo, target.position));
         for (int i = 0; i < 2; i++) { Thread.Sleep(100); Engine.RunFrame(0); }
         Assert.True(Reaches(lo, target.position));
+        Engine.RunFrame(0);
+        target.position = new Vector3(-2, 5, 0);
+        Engine.RunFrames(2, 0);
+        Assert.False(Reaches(lo, target.position));
     }
 
     [Fact]
@@ -216,17 +220,21 @@ public class LightningTests : EngineTest
         foreach (int q in forks) Assert.True(Near(QuadStart(m, q), QuadEnd(m, q - 2)));
     }
 
-    [Fact]
-    public void Joints_ScatterAlongTheOffsetAxisWithinTheirBudget()
+    [Theory]
+    [InlineData(false, 0, -10, 1, 0)]
+    [InlineData(true, 10, 10, 0.7071f, -0.7071f)]
+    public void Joints_ScatterAcrossTheViewWithinTheirBudget(bool orientToCamera, float camX, float camZ, float axisX, float axisZ)
     {
-        MainCamera(new Vector3(0, 0, -10), Vector3.zero);
+        MainCamera(new Vector3(camX, 0, camZ), Vector3.zero);
         var lo = Bolt(Make("Spark"), complexity: 4);
         lo.NormalOffsetAmountFactor = 0.1f;
+        lo.OrientUpToCamera = orientToCamera;
         lo.gameObject.SetActive(true);
         lo.Show(new Vector3(0, 10, 0));
+        lo.Show(new Vector3(0, 10, 0));
         var joints = Enumerable.Range(0, 15).Select(q => QuadEnd(MeshOf(lo), q)).ToArray();
-        Assert.All(joints, j => Assert.True(Mathf.Abs(j.x) <= 2f && Mathf.Abs(j.z) < 1e-4f));
-        Assert.Contains(joints, j => Mathf.Abs(j.x) > 1e-3f);
+        Assert.All(joints, j => Assert.True(Mathf.Abs(j.x * axisX + j.z * axisZ) <= 2f && Mathf.Abs(j.x * axisZ - j.z * axisX) < 1e-4f));
+        Assert.Contains(joints, j => Mathf.Abs(j.x * axisX + j.z * axisZ) > 1e-3f);
     }
 
     [Fact]
