@@ -4,6 +4,7 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class FsmTests : EngineTest
@@ -55,6 +56,26 @@ public class FsmTests : EngineTest
         go.layer = layer;
         go.AddComponent<BoxCollider>();
         return go;
+    }
+
+    [Fact]
+    public void ActivateUIButtonsSetsEveryButtonThenFinishes()
+    {
+        var buttons = new[] { new GameObject("A").AddComponent<Button>(), new GameObject("B").AddComponent<Button>() };
+        var pm = Machine(new ActivateUIButtons { Buttons = buttons, Activate = false });
+        Engine.RunFrame();
+        Assert.All(buttons, b => Assert.False(b.interactable));
+        Assert.Equal("Done", pm.ActiveStateName);
+    }
+
+    [Fact]
+    public void RedrawCanvasesUpdatesEveryCanvasAndFinishes()
+    {
+        var canvases = new[] { new GameObject("Menu").AddComponent<Canvas>(), new GameObject("Hud").AddComponent<Canvas>() };
+        var pm = Machine(new RedrawCanvases());
+        Engine.RunFrame();
+        Assert.All(canvases, c => Assert.Equal(1, c.renderedFrames));
+        Assert.Equal("Done", pm.ActiveStateName);
     }
 
     [Theory, InlineData(false, "Yes"), InlineData(true, "No")]

@@ -11,7 +11,6 @@ namespace HutongGames.PlayMaker
         public static readonly FsmEvent Finished = new FsmEvent("FINISHED");
         public string Name { get; set; }
         public FsmEvent(string name) { Name = name; }
-        public override string ToString() => Name;
     }
 
     public class FsmState
@@ -25,8 +24,6 @@ namespace HutongGames.PlayMaker
     public abstract class FsmStateAction
     {
         public Fsm Fsm { get; internal set; }
-        public FsmState State { get; internal set; }
-        public GameObject Owner => Fsm?.GameObject;
         public bool Finished { get; internal set; }
 
         protected FsmStateAction() { Reset(); }
@@ -42,7 +39,7 @@ namespace HutongGames.PlayMaker
     public class Fsm
     {
         public string Name { get; set; } = "FSM";
-        public MonoBehaviour Owner { get; internal set; }
+        internal MonoBehaviour Owner;
         public GameObject GameObject => Owner ? Owner.gameObject : null;
         public FsmVariables Variables { get; } = new FsmVariables();
         public List<FsmState> States { get; } = new List<FsmState>();
@@ -50,7 +47,7 @@ namespace HutongGames.PlayMaker
         public FsmState ActiveState { get; private set; }
         public string ActiveStateName => ActiveState?.Name;
         public bool HandleFixedUpdate { get; set; }
-        public bool Started { get; private set; }
+        internal bool Started;
 
         readonly Dictionary<string, string> globalTransitions = new Dictionary<string, string>();
         FsmState pending;
@@ -60,7 +57,7 @@ namespace HutongGames.PlayMaker
         public FsmState AddState(string name, params FsmStateAction[] actions)
         {
             var s = new FsmState { Name = name, Fsm = this, Actions = actions };
-            foreach (var a in actions) { a.Fsm = this; a.State = s; SerializedDefaults(a); }
+            foreach (var a in actions) { a.Fsm = this; SerializedDefaults(a); }
             States.Add(s);
             StartState ??= name;
             return s;
@@ -68,7 +65,7 @@ namespace HutongGames.PlayMaker
 
         public void AddTransition(string state, string eventName, string toState) => GetState(state).Transitions[eventName] = toState;
         public void AddGlobalTransition(string eventName, string toState) => globalTransitions[eventName] = toState;
-        public FsmState GetState(string name) => States.Find(s => s.Name == name);
+        internal FsmState GetState(string name) => States.Find(s => s.Name == name);
 
         // Fsm fields an action leaves null are filled as the library's serializer does; events stay null (unset).
         static void SerializedDefaults(FsmStateAction a)

@@ -13,7 +13,6 @@ namespace HutongGames.PlayMaker
     public abstract class FsmVar<T> : NamedVariable
     {
         public virtual T Value { get; set; }
-        public override string ToString() => $"{Name}={Value}";
     }
 
     public class FsmInt : FsmVar<int> { public static implicit operator FsmInt(int v) => new FsmInt { Value = v }; }

@@ -5,8 +5,7 @@ using UnityEngine;
 
 public class PlayMakerFSM : MonoBehaviour
 {
-    static readonly List<PlayMakerFSM> fsmList = new List<PlayMakerFSM>();
-    public static List<PlayMakerFSM> FsmList => fsmList;
+    internal static readonly List<PlayMakerFSM> FsmList = new List<PlayMakerFSM>();
 
     Fsm fsm;
     public Fsm Fsm => fsm ??= new Fsm { Owner = this };
@@ -19,18 +18,18 @@ public class PlayMakerFSM : MonoBehaviour
 
     public static void BroadcastEvent(string eventName)
     {
-        foreach (var f in fsmList.ToArray()) f.Fsm.Event(eventName);
+        foreach (var f in FsmList.ToArray()) f.Fsm.Event(eventName);
     }
 
-    void Awake() { if (!fsmList.Contains(this)) fsmList.Add(this); }
+    void Awake() { if (!FsmList.Contains(this)) FsmList.Add(this); }
     void Start() => Fsm.Start();
     void OnEnable() { if (Fsm.Started) Fsm.Start(); }
     void OnDisable() => Fsm.Stop();
     void Update() => Fsm.Update();
     void FixedUpdate() => Fsm.FixedUpdate();
-    void OnDestroy() => fsmList.Remove(this);
+    void OnDestroy() => FsmList.Remove(this);
 
-    internal static void ResetStatics() => fsmList.Clear();
+    internal static void ResetStatics() => FsmList.Clear();
 }
 
 public class PlayMakerGlobals
