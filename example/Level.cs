@@ -146,7 +146,7 @@ public static class Level
         public FsmBool down;
         public override void OnEnter()
         {
-            Owner.transform.position = at.Value;
+            Fsm.GameObject.transform.position = at.Value;
             down.Value = true;
             Finish();
         }
