@@ -113,6 +113,44 @@ public static class Level
 
     public static Vector2 Px(float x, float z) => Camera.WorldToScreenPoint(new Vector3(x, 0, z));
 
+    static Vector2 cur;
+    static bool Mobile => Application.isMobilePlatform;
+    static void Frames(int n = 1) => Engine.RunFrames(n, Dt);
+    static void Finger(TouchPhase ph) => Input.SetTouches(new Touch(0, cur, ph));
+
+    // Mouse button b (after a hover frame, as a real cursor arrives) or finger 0 on mobile.
+    public static void Press(Vector2 p, int b = 0)
+    {
+        cur = p;
+        Input.SetMousePosition(p);
+        if (Mobile) Finger(TouchPhase.Began); else { Frames(); Input.SetMouseButton(b, true); }
+        Frames();
+        if (Mobile) Finger(TouchPhase.Stationary);
+    }
+
+    public static void MoveTo(Vector2 p)
+    {
+        var from = cur;
+        for (int i = 1; i <= 5; i++)
+        {
+            cur = Vector2.Lerp(from, p, i / 5f);
+            Input.SetMousePosition(cur);
+            if (Mobile) Finger(TouchPhase.Moved);
+            Frames();
+        }
+        if (Mobile) Finger(TouchPhase.Stationary);
+    }
+
+    public static void Release(int b = 0)
+    {
+        if (Mobile) Finger(TouchPhase.Ended); else Input.SetMouseButton(b, false);
+        Frames();
+        Input.SetTouches();
+    }
+
+    public static void Tap(Vector2 p) { Press(p); Release(); }
+
+
     public static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);
 
     // A usable trigger: "Door" at (x, 0, z) holding the trigger (Ignore Raycast layer) and its inactive "Action".

@@ -3,49 +3,17 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 using T = PlayerInput.EInputType;
+using static Level;
 
 public class HeroInputTests : EngineTest
 {
-    static Vector2 cur;
     static bool Mobile => Application.isMobilePlatform;
     static void Frames(int n = 1) => Engine.RunFrames(n, Level.Dt);
     static void Seconds(float s) => Engine.RunSeconds(s, Level.Dt);
-    static void Finger(TouchPhase ph) => Input.SetTouches(new Touch(0, cur, ph));
     static Vector3 HeroPos => Level.Hero.transform.position;
     static List<AudioClip> Sounds => Level.Hero.GetComponent<AudioSource>().playedOneShots;
     static void Near(Vector3 want, Vector3 got, float tol = 0.15f) => Assert.True(Vector3.Distance(want, got) < tol, $"want {want}, got {got}");
 
-    // Mouse button b (after a hover frame, as a real cursor arrives) or finger 0 on mobile.
-    static void Press(Vector2 p, int b = 0)
-    {
-        cur = p;
-        Input.SetMousePosition(p);
-        if (Mobile) Finger(TouchPhase.Began); else { Frames(); Input.SetMouseButton(b, true); }
-        Frames();
-        if (Mobile) Finger(TouchPhase.Stationary);
-    }
-
-    static void MoveTo(Vector2 p)
-    {
-        var from = cur;
-        for (int i = 1; i <= 5; i++)
-        {
-            cur = Vector2.Lerp(from, p, i / 5f);
-            Input.SetMousePosition(cur);
-            if (Mobile) Finger(TouchPhase.Moved);
-            Frames();
-        }
-        if (Mobile) Finger(TouchPhase.Stationary);
-    }
-
-    static void Release(int b = 0)
-    {
-        if (Mobile) Finger(TouchPhase.Ended); else Input.SetMouseButton(b, false);
-        Frames();
-        Input.SetTouches();
-    }
-
-    static void Tap(Vector2 p) { Press(p); Release(); }
 
     [Fact]
     public void GameInputTurnsMouseKeysButtonsAndAxesIntoEventsAndQueries()
