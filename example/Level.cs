@@ -3,6 +3,7 @@ using HutongGames.PlayMaker.Actions;
 using Pathfinding;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Lightning;
 
 // A small level built in code as a scene would load it: top-down camera (screen up = world +z), EventSystem,
 // GameInput with its action map, the hero at the origin with its children and "Go or Throw" FSM, "Scene/Bombs", globals.
@@ -175,6 +176,58 @@ public static class Level
         w.AddComponent<BoxCollider>().size = size;
         w.SetActive(true);
         return w;
+    }
+
+    // A ground robot as a level holds one: "RobotPosition" and "FollowHero" FSMs and the children Robot.Awake looks up.
+    public static Robot Robot(Vector3 at, int index = 1)
+    {
+        var go = Obj("Robot " + index, null, false, LayerMask.NameToLayer("Units"));
+        go.transform.position = at;
+        go.AddComponent<Rigidbody>();
+        go.AddComponent<CapsuleCollider>().center = Vector3.up;
+        go.AddComponent<RichAITarget>();
+        var position = go.AddComponent<PlayMakerFSM>();
+        position.FsmName = "RobotPosition";
+        position.Fsm.AddState("Store", new GetPosition { vector = position.FsmVariables.GetFsmVector3("Robot" + index + "Position"), everyFrame = true });
+        var follow = go.AddComponent<PlayMakerFSM>();
+        follow.FsmName = "FollowHero";
+        var last = follow.FsmVariables.GetFsmVector3("LastHeroPosition");
+        var hero = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = Hero };
+        follow.Fsm.AddState("Follow", new GetPosition { gameObject = hero, vector = last, everyFrame = true }, new WalkTo { target = last });
+        foreach (var n in new[] { "Shock", "ShockDead", "RobotRays" }) Obj(n, go.transform, false);
+        PlayMakerGlobals.Instance.Variables.GetFsmFloat("Robot" + index + "Speed");
+        var robot = go.AddComponent<global::Robot>();
+        go.AddComponent<RobotFollowBomb>();
+        go.SetActive(true);
+        return robot;
+    }
+
+    // A tesla coil whose spark strikes the target, drawn on the coil's plane.
+    public static LightningObject Coil(Vector3 at, Transform target)
+    {
+        var coil = Obj("TeslaCoil", null, true, LayerMask.NameToLayer("TeslaCoil"));
+        coil.transform.position = at;
+        var spark = Obj("Spark", coil.transform, false);
+        spark.transform.localPosition = new Vector3(0, 3, 0);
+        spark.AddComponent<ShowLightningTargetOnCoilPlane>().HitGlowPrefab = Obj("HitGlow", null, false);
+        var bolt = spark.GetComponent<LightningObject>();
+        Engine.SetField(bolt, "generationsCount", 3);
+        Engine.SetField(bolt, "lightningRenderingType", LightningObject.LightningRenderingType.ContinuousRestrikeAndFollow);
+        bolt.LightningDuration = 0.1f;
+        bolt.Target = target;
+        return bolt;
+    }
+
+    // The level's "FollowHero" FSM walks the robot to the hero's last position.
+    class WalkTo : FsmStateAction
+    {
+        public FsmVector3 target;
+        public override void OnUpdate()
+        {
+            var ai = Fsm.GameObject.GetComponent<RichAITarget>();
+            ai.targetPosition = target.Value;
+            ai.UpdatePath();
+        }
     }
 
     // The bomb lands at the end of the throw ray and reports itself down, as the level's "ThrowBomb" FSM does.
