@@ -41,7 +41,8 @@ namespace UnityEngine
         public float scaleFactor = 1f;
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
         public Canvas rootCanvas => isRootCanvas ? this : transform.parent.GetComponentInParent<Canvas>().rootCanvas;
-        public static void ForceUpdateCanvases() { }
+        public int renderedFrames { get; private set; }
+        public static void ForceUpdateCanvases() { foreach (var c in FindObjectsOfType<Canvas>()) c.renderedFrames++; }
         internal Vector3 ScreenToWorld(Vector2 screen)
         {
             var root = rootCanvas; var r = root.GetComponent<RectTransform>().rect;
