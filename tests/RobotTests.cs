@@ -67,12 +67,12 @@ public class RobotTests : EngineTest
         }
     }
 
-    GameObject Throw(int i, Vector3 at, bool down = true)
+    GameObject Throw(int i, Vector3 at, bool down = true, int fsm = 0)
     {
         var b = bombs.transform.GetChild(i - 1).gameObject;
         b.transform.position = at;
         b.SetActive(true);
-        b.GetComponent<PlayMakerFSM>().FsmVariables.GetFsmBool("Bomb" + i + "Down").Value = down;
+        b.GetComponents<PlayMakerFSM>()[fsm].FsmVariables.GetFsmBool("Bomb" + i + "Down").Value = down;
         return b;
     }
 
@@ -171,6 +171,29 @@ public class RobotTests : EngineTest
         Box("Wall", new Vector3(-50, 0, 0), new Vector3(1, 10, 10)).SetActive(true);
         Engine.RunSeconds(hidden, dt);
         Assert.Equal(followsHero, robot.FollowHero);
+    }
+
+    [Theory]
+    [InlineData(0, false)]
+    [InlineData(1, true)]
+    public void Robot_KilledWhileChasingABomb_StaysStopped_WithEventOnlyForAPortalBomb(int fsm, bool sent)
+    {
+        Scene(new Vector3(3, 0, 0));
+        var robot = NewRobot(Vector3.zero);
+        var portalKill = ScriptableObject.CreateInstance<GameEvent>();
+        Engine.SetField(robot.GetComponent<RobotFollowBomb>(), "KilledByPortalBombEvent", portalKill);
+        Engine.RunSeconds(1.2f, dt);
+        Throw(1, new Vector3(-20, 0, 0), true, fsm);
+        Engine.RunSeconds(0.3f, dt);
+        Assert.False(robot.FollowHero);
+        robot.transform.Find("ShockDead").gameObject.SetActive(true);
+        Engine.RunFrame(dt);
+        Assert.Equal(sent, heard.Contains(portalKill));
+        Assert.False(robot.GetComponent<RobotFollowBomb>().enabled || robot.GetComponent<CapsuleCollider>().enabled);
+        Engine.RunSeconds(1, dt);
+        var p = robot.transform.position;
+        Engine.RunSeconds(1, dt);
+        Assert.Equal(p, robot.transform.position);
     }
 
     [Theory]
