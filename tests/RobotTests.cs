@@ -10,8 +10,6 @@ using Xunit;
 
 public class RobotTests : EngineTest
 {
-    const float dt = 0.02f;
-
     // The level's FollowHero FSM walks the robot to LastHeroPosition.
     class GoTo : FsmStateAction
     {
@@ -19,7 +17,7 @@ public class RobotTests : EngineTest
         public override void OnUpdate() { var ai = Owner.GetComponent<RichAITarget>(); ai.targetPosition = target.Value; ai.UpdatePath(); }
     }
 
-    GameObject hero, bombs;
+    GameObject hero, bomb;
     readonly GameEvent killed = ScriptableObject.CreateInstance<GameEvent>(), teleported = ScriptableObject.CreateInstance<GameEvent>();
     readonly Material[] mats = { new Material((Shader)null), new Material((Shader)null) };
     readonly List<GameEvent> heard = new List<GameEvent>();
@@ -28,6 +26,8 @@ public class RobotTests : EngineTest
     public RobotTests() { GameEventBroadcaster.EventBroadcasted += Heard; }
     void Heard(GameEvent e) { heard.Add(e); onHeard(e); }
     public override void Dispose() { GameEventBroadcaster.EventBroadcasted -= Heard; base.Dispose(); }
+
+    static void Run(float s) => Engine.RunSeconds(s, Level.Dt);
 
     static GameObject Part(Transform parent, string name, bool active = true, params Type[] types)
     {
@@ -38,50 +38,47 @@ public class RobotTests : EngineTest
 
     static void Set(object c, string field, object v) { if (c.GetType().GetField(field) != null) Engine.SetField(c, field, v); }
 
-    static GameObject Box(string name, Vector3 at, Vector3 size, Type script = null, int layer = 0)
+    static GameObject Box(string name, Vector3 at, Vector3 size, Type script = null)
     {
-        var g = script == null ? Make(name, null, typeof(BoxCollider)) : Make(name, null, typeof(BoxCollider), script);
+        var g = script == null ? Make(name, null, typeof(BoxCollider)) : Make(name, null, typeof(BoxCollider), typeof(Rigidbody), script);
         g.transform.position = at;
-        g.layer = layer;
+        g.layer = script == null ? 0 : 2;
         g.GetComponent<BoxCollider>().size = size;
         g.GetComponent<BoxCollider>().isTrigger = script != null;
         return g;
     }
 
-    void Scene(Vector3 heroAt)
+    // The level, its bombs solid and tagged as the robots' rays expect.
+    void Scene()
     {
-        hero = Make("Hero", null, typeof(CapsuleCollider));
-        hero.tag = "Player";
-        hero.transform.position = heroAt;
-        hero.GetComponent<CapsuleCollider>().height = 4;
-        hero.SetActive(true);
-        bombs = new GameObject("Bombs");
-        bombs.transform.SetParent(new GameObject("Scene").transform);
-        for (int i = 1; i <= 8; i++)
+        Level.Build();
+        hero = Level.Hero;
+        foreach (Transform b in Level.Bombs.transform)
         {
-            var b = Make("Bomb" + i, bombs.transform, typeof(SphereCollider), typeof(PlayMakerFSM), typeof(PlayMakerFSM));
-            b.tag = "Bomb" + i;
-            b.GetComponent<SphereCollider>().radius = 1.5f;
-            b.GetComponents<PlayMakerFSM>()[0].FsmName = "ThrowBomb";
-            b.GetComponents<PlayMakerFSM>()[1].FsmName = "AfterPortalBomb";
+            b.tag = b.name;
+            b.gameObject.AddComponent<SphereCollider>().radius = 1.5f;
         }
+        bomb = Level.Bombs.transform.GetChild(0).gameObject;
     }
 
-    GameObject Throw(int i, Vector3 at, bool down = true, int fsm = 0)
+    // The hero throws the first bomb toward the point; it lands at the throw ray's end.
+    void Throw(Vector3 at)
     {
-        var b = bombs.transform.GetChild(i - 1).gameObject;
-        b.transform.position = at;
-        b.SetActive(true);
-        b.GetComponents<PlayMakerFSM>()[fsm].FsmVariables.GetFsmBool("Bomb" + i + "Down").Value = down;
-        return b;
+        Level.HeroScript.BeginThrow();
+        Level.HeroScript.UpdateThrowTarget(at);
+        Level.HeroScript.AcceptThrow();
+        Run(0.25f);
     }
 
-    Robot NewRobot(Vector3 at)
+    void Down(int fsm, bool down) => bomb.GetComponents<PlayMakerFSM>()[fsm].FsmVariables.GetFsmBool("Bomb1Down").Value = down;
+
+    Robot NewRobot(Vector3 at, float speed = 5)
     {
         var go = Make("Robot S", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(RichAITarget), typeof(PlayMakerFSM), typeof(PlayMakerFSM), typeof(Robot), typeof(RobotFollowBomb));
         go.layer = 8;
         go.transform.position = at;
         go.GetComponent<CapsuleCollider>().center = Vector3.up;
+        go.GetComponent<RichAITarget>().maxSpeed = speed;
         foreach (var n in new[] { "Shock", "ShockDead", "RobotRays" }) Make(n, go.transform);
         var fsms = go.GetComponents<PlayMakerFSM>();
         fsms[0].FsmName = "RobotPosition";
@@ -115,7 +112,7 @@ public class RobotTests : EngineTest
         foreach (var brain in brains.Select(t => go.GetComponent(t)))
         {
             Set(brain, "Hero", hero);
-            for (int i = 1; i <= 8; i++) Set(brain, "Bomb" + i, bombs.transform.GetChild(i - 1).gameObject);
+            for (int i = 1; i <= 8; i++) Set(brain, "Bomb" + i, Level.Bombs.transform.GetChild(i - 1).gameObject);
             Set(brain, "_AnimatorGameObject", body);
             Set(brain, "_MeshRenderer", mesh);
             Set(brain, "_Shock", shock);
@@ -128,31 +125,31 @@ public class RobotTests : EngineTest
     [Fact]
     public void Robot_FollowsHero_ChasesSeenBomb_IsShockedNear_ThenResumes()
     {
-        Scene(new Vector3(30, 0, 0));
-        var robot = NewRobot(Vector3.zero);
+        Scene();
+        var robot = NewRobot(new Vector3(20, 0, 0));
         var speed = PlayMakerGlobals.Instance.Variables.FindFsmFloat("Robot3Speed");
-        Engine.RunSeconds(0.9f, dt);
-        Assert.Equal(0, robot.transform.position.x, 3);
-        Engine.RunSeconds(0.6f, dt);
-        Assert.True(robot.FollowHero && robot.transform.position.x > 1);
+        Run(0.9f);
+        Assert.Equal(20, robot.transform.position.x, 3);
+        Run(0.6f);
+        Assert.True(robot.FollowHero && robot.transform.position.x < 19);
         Assert.Equal(robot.Ai.maxSpeed, speed.Value, 2);
 
-        var bomb = Throw(1, new Vector3(-12, 0, 0));
-        Engine.RunSeconds(0.5f, dt);
+        Throw(new Vector3(0, 0, -12));
+        Run(0.25f);
         Assert.False(robot.FollowHero);
-        Engine.RunSeconds(3.5f, dt);
+        Run(4);
         var shock = robot.transform.Find("Shock").gameObject;
         var capsule = robot.GetComponent<CapsuleCollider>();
-        var x = robot.transform.position.x;
-        Assert.True(x < -7 && shock.activeSelf && !robot.Ai.enabled && robot.GetComponent<Rigidbody>().isKinematic);
+        var p = robot.transform.position;
+        Assert.True(Vector3.Distance(p, bomb.transform.position) < 5 && shock.activeSelf && !robot.Ai.enabled && robot.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal((10, 10f, 0f), (robot.gameObject.layer, capsule.height, speed.Value));
         Assert.NotNull(robot.GetComponent<DynamicGridObstacle>());
-        Engine.RunSeconds(1, dt);
-        Assert.Equal(x, robot.transform.position.x);
+        Run(1);
+        Assert.Equal(p, robot.transform.position);
 
-        Throw(1, bomb.transform.position, false);
-        Engine.RunSeconds(1, dt);
-        Assert.True(robot.FollowHero && !shock.activeSelf && robot.transform.position.x > x + 2);
+        Down(0, false);
+        Run(1);
+        Assert.True(robot.FollowHero && !shock.activeSelf && robot.transform.position.magnitude < p.magnitude - 2);
         Assert.Equal((8, 2f), (robot.gameObject.layer, capsule.height));
         Assert.Null(robot.GetComponent<DynamicGridObstacle>());
     }
@@ -162,14 +159,13 @@ public class RobotTests : EngineTest
     [InlineData(6f, true)]
     public void Robot_RemembersAHiddenBombForFiveSeconds(float hidden, bool followsHero)
     {
-        Scene(new Vector3(3, 0, 0));
-        var robot = NewRobot(Vector3.zero);
-        Engine.RunSeconds(1.2f, dt);
-        Throw(1, new Vector3(-60, 0, 0));
-        Engine.RunSeconds(0.2f, dt);
+        Scene();
+        var robot = NewRobot(new Vector3(10, 0, 0), 2);
+        Run(1);
+        Throw(new Vector3(0, 0, -30));
         Assert.False(robot.FollowHero);
-        Box("Wall", new Vector3(-50, 0, 0), new Vector3(1, 10, 10)).SetActive(true);
-        Engine.RunSeconds(hidden, dt);
+        Box("Wall", new Vector3(0, 0, -25), new Vector3(10, 10, 1)).SetActive(true);
+        Run(hidden);
         Assert.Equal(followsHero, robot.FollowHero);
     }
 
@@ -178,21 +174,23 @@ public class RobotTests : EngineTest
     [InlineData(1, true)]
     public void Robot_KilledWhileChasingABomb_StaysStopped_WithEventOnlyForAPortalBomb(int fsm, bool sent)
     {
-        Scene(new Vector3(3, 0, 0));
-        var robot = NewRobot(Vector3.zero);
+        Scene();
+        var robot = NewRobot(new Vector3(10, 0, 0));
         var portalKill = ScriptableObject.CreateInstance<GameEvent>();
         Engine.SetField(robot.GetComponent<RobotFollowBomb>(), "KilledByPortalBombEvent", portalKill);
-        Engine.RunSeconds(1.2f, dt);
-        Throw(1, new Vector3(-20, 0, 0), true, fsm);
-        Engine.RunSeconds(0.3f, dt);
+        Run(1);
+        Throw(new Vector3(0, 0, -25));
+        Down(0, fsm == 0);
+        Down(1, fsm == 1);
+        Run(0.1f);
         Assert.False(robot.FollowHero);
         robot.transform.Find("ShockDead").gameObject.SetActive(true);
-        Engine.RunFrame(dt);
+        Engine.RunFrame(Level.Dt);
         Assert.Equal(sent, heard.Contains(portalKill));
         Assert.False(robot.GetComponent<RobotFollowBomb>().enabled || robot.GetComponent<CapsuleCollider>().enabled);
-        Engine.RunSeconds(1, dt);
+        Run(1);
         var p = robot.transform.position;
-        Engine.RunSeconds(1, dt);
+        Run(1);
         Assert.Equal(p, robot.transform.position);
     }
 
@@ -201,9 +199,9 @@ public class RobotTests : EngineTest
     [InlineData(4f, 1)]
     public void Robot_CountsAsKilledOnlyAfterThreeSecondsOfLife(float life, int events)
     {
-        Scene(new Vector3(3, 0, 0));
-        var robot = NewRobot(Vector3.zero);
-        Engine.RunSeconds(life, dt);
+        Scene();
+        var robot = NewRobot(new Vector3(10, 0, 0));
+        Run(life);
         robot.gameObject.SetActive(false);
         Assert.Equal(events, heard.Count(e => e == killed));
     }
@@ -214,69 +212,90 @@ public class RobotTests : EngineTest
     [InlineData(typeof(TeleportHero))]
     public void Teleport_MovesRobot_ResetsLastHeroPositionAndBombChase(Type kind)
     {
-        Scene(new Vector3(30, 0, 0));
+        Scene();
         var target = new GameObject("Target");
         target.transform.position = new Vector3(0, 0, 60);
-        Box("Wall", new Vector3(0, 0, 30), new Vector3(200, 10, 1)).SetActive(true);
-        var tp = Box("Teleport", new Vector3(-4, 0, 0), new Vector3(1, 4, 4), kind, 2);
+        Box("Wall", new Vector3(0, 0, 40), new Vector3(200, 10, 1)).SetActive(true);
+        var tp = Box("Teleport", new Vector3(-6, 0, 20), new Vector3(1, 4, 6), kind);
         Engine.SetField(tp.GetComponent(kind), "Target", target);
         tp.SetActive(true);
-        var robot = NewRobot(Vector3.zero);
+        var robot = NewRobot(new Vector3(0, 0, 20));
         var last = robot.GetComponents<PlayMakerFSM>()[1].FsmVariables.FindFsmVector3("LastHeroPosition");
         Vector3? at = null, lastAt = null;
         onHeard = e => { if (e == teleported) { at = robot.transform.position; lastAt = last.Value; } };
-        Engine.RunSeconds(1.1f, dt);
-        Throw(1, new Vector3(-20, 0, 0));
-        Engine.RunSeconds(2.5f, dt);
+        Run(1.1f);
+        Throw(new Vector3(-25, 0, 20));
+        Run(2.5f);
         Assert.Equal(target.transform.position, at);
         Assert.Equal(at, lastAt);
-        Engine.RunSeconds(1, dt);
+        Run(1);
         Assert.True(robot.FollowHero);
+    }
+
+    [Fact]
+    public void TeleportHero_MovesTheWalkingHeroToTargetAndStopsIt()
+    {
+        Scene();
+        var target = new GameObject("Target");
+        target.transform.position = new Vector3(0, 0, 30);
+        var tp = Box("Teleport", new Vector3(5, 0, 0), new Vector3(1, 4, 4), typeof(TeleportHero));
+        var ev = ScriptableObject.CreateInstance<GameEvent>();
+        Engine.SetField(tp.GetComponent<TeleportHero>(), "Target", target);
+        Engine.SetField(tp.GetComponent<TeleportHero>(), "HeroTeleportedEvent", ev);
+        tp.SetActive(true);
+        float drift = -1;
+        onHeard = e => { if (e == ev) drift = 0; };
+        Level.HeroScript.SetDestination(new Vector3(10, 0, 0));
+        for (int i = 0; i < 150; i++)
+        {
+            Engine.RunFrame(Level.Dt);
+            if (drift >= 0) drift = Mathf.Max(drift, Vector3.Distance(target.transform.position, hero.transform.position));
+        }
+        Assert.Equal(0, drift, 3);
     }
 
     [Fact]
     public void Follow_ChasesSeenHeroThenSeenBomb_ShocksUntilPickedUp()
     {
-        Scene(new Vector3(0, 0, 12));
-        var bot = OldBot("EnemyS", Vector3.zero, typeof(Follow), typeof(seeing));
+        Scene();
+        var bot = OldBot("EnemyS", new Vector3(0, 0.5f, 12), typeof(Follow), typeof(seeing));
         var f = bot.GetComponent<Follow>();
         var see = bot.GetComponent<seeing>();
         var mesh = f._MeshRenderer.GetComponent<Renderer>();
-        Engine.RunSeconds(1, dt);
-        Assert.True(f.SeePlayer && see.SeePlayer && bot.transform.position.z > 3);
+        Run(1);
+        Assert.True(f.SeePlayer && see.SeePlayer && bot.transform.position.z < 9);
 
-        var bomb = Throw(1, bot.transform.position + new Vector3(6, 0, 0));
-        Engine.RunSeconds(0.2f, dt);
+        Throw(new Vector3(6, 0, 7));
         Assert.True(f.SeeBomb == 1 && see.SeeBomb1);
-        Engine.RunSeconds(2, dt);
+        Run(2);
         Assert.True(f._Shock.activeSelf);
         Assert.Same(mats[1], mesh.sharedMaterial);
 
-        Throw(1, bomb.transform.position, false);
-        Engine.RunFrames(2, dt);
+        Down(0, false);
+        Engine.RunFrames(2, Level.Dt);
         Assert.True(f.SeeBomb == 0 && !f._Shock.activeSelf && !bomb.activeSelf);
         Assert.Same(mats[0], mesh.sharedMaterial);
         var d = Vector3.Distance(bot.transform.position, hero.transform.position);
-        Engine.RunSeconds(1, dt);
+        Run(1);
         Assert.True(Vector3.Distance(bot.transform.position, hero.transform.position) < d - 1);
     }
 
     [Fact]
     public void RadarAndMessangerRobots_WalkOnlyWhileHeroMoves_ElseFaceHero()
     {
-        Scene(new Vector3(10, 0, 0));
+        Scene();
         var moving = FsmVariables.GlobalVariables.GetFsmBool("HeroMoving");
         moving.Value = true;
-        var bot = OldBot("EnemyR", Vector3.zero, typeof(FollowRadarRobot), typeof(MessangerRobot));
+        var bot = OldBot("EnemyR", new Vector3(-20, 0, 0), typeof(FollowRadarRobot), typeof(MessangerRobot));
         bot.GetComponent<MessangerRobot>()._Destination = true;
-        Engine.RunSeconds(1, dt);
+        Run(1);
         Assert.False(bot.GetComponent<MessangerRobot>()._Destination);
-        Assert.True(bot.transform.position.x > 2);
+        Assert.True(bot.transform.position.x > -18);
 
         moving.Value = false;
         var p = bot.transform.position;
-        hero.transform.position = p + new Vector3(0, 3, 20);
-        Engine.RunSeconds(1, dt);
+        Level.HeroScript.Teleport(p + new Vector3(0, 0, 20));
+        Run(1);
         Assert.True(Vector3.Distance(p, bot.transform.position) < 0.2f);
         Assert.True(Vector3.Angle(bot.transform.forward, Vector3.forward) < 1);
     }
@@ -284,21 +303,21 @@ public class RobotTests : EngineTest
     [Fact]
     public void RobotRotatorEasesAndLookAtPlayerSnaps_TowardTheHeroOnTheGround()
     {
-        Scene(new Vector3(10, 5, 0));
+        Scene();
         var rot = Make("Rotator", null, typeof(RobotRotator));
+        rot.transform.position = new Vector3(-10, -5, 0);
         Engine.SetField(rot.GetComponent<RobotRotator>(), "Hero", hero);
         var look = Make("Looker", null, typeof(LookAtPlayer));
-        look.transform.position = new Vector3(0, 3, 0);
+        look.transform.position = new Vector3(-10, 3, 0);
         Engine.SetField(look.GetComponent<LookAtPlayer>(), "myTarget", hero.transform);
         rot.SetActive(true);
         look.SetActive(true);
-        Engine.RunFrame(dt);
+        Engine.RunFrame(Level.Dt);
         Assert.True(Vector3.Angle(rot.transform.forward, Vector3.right) > 60);
         Assert.True(Vector3.Angle(look.transform.forward, new Vector3(10, -2.9f, 0)) < 0.1f);
-        Engine.RunSeconds(2, dt);
+        Run(2);
         Assert.True(Vector3.Angle(rot.transform.forward, Vector3.right) < 1);
     }
-
     [Theory]
     [InlineData(typeof(TeslaCoil_EnemyDead), "EnemyS", 3f)]
     [InlineData(typeof(TeslaCoil_EnemyDead_2), "Enemy", 3f)]
@@ -314,14 +333,14 @@ public class RobotTests : EngineTest
     [InlineData(typeof(EnemyR_EnemyDestroyer_3), "EnemyF", 1f)]
     public void CoilOrDestroyer_StopsEnteringRobot_ShowsShock_ThenCountsAndRemovesIt(Type kind, string tag, float wait)
     {
-        Scene(new Vector3(0, 0, 12));
+        Scene();
         var kills = FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled");
         kills.Value = 4;
         FsmVariables.GlobalVariables.GetFsmBool("HeroMoving").Value = true;
         var brainName = tag == "EnemyR" ? "FollowRadarRobot" : "Follow";
-        var bot = OldBot(tag, Vector3.zero, brainName == "Follow" ? typeof(Follow) : typeof(FollowRadarRobot));
+        var bot = OldBot(tag, new Vector3(0, 0.5f, 12), brainName == "Follow" ? typeof(Follow) : typeof(FollowRadarRobot));
         var shock = bot.transform.Find(wait < 2 ? "Explosion" : "ShockDead").gameObject;
-        var coil = Box("Coil", new Vector3(0, 0, 3), new Vector3(2, 4, 1), kind, 2);
+        var coil = Box("Coil", new Vector3(0, 0, 9), new Vector3(2, 4, 1), kind);
         var c = coil.GetComponent(kind);
         var parts = new Dictionary<string, GameObject>();
         foreach (var (n, on) in new[] { ("_SparkRobot1", false), ("_FX", true), ("_Sphere", true), ("_SphereX", false), ("_EnemyCollider", true), ("_BlockCollider", false) })
@@ -330,13 +349,13 @@ public class RobotTests : EngineTest
         Set(c, "_mat", mats);
         coil.SetActive(true);
 
-        Engine.RunSeconds(0.8f, dt);
+        Run(0.8f);
         var isCoil = kind.GetField("_SparkRobot1") != null;
         Assert.False(((Behaviour)bot.GetComponent(brainName)).enabled);
         Assert.True(shock.activeSelf && bot.activeSelf);
         Assert.Equal((isCoil, 4), (parts["_SparkRobot1"].activeSelf, kills.Value));
 
-        Engine.RunSeconds(wait, dt);
+        Run(wait);
         Assert.Equal((5, false, isCoil), (kills.Value, bot.activeSelf, parts["_SphereX"].activeSelf));
     }
 }
