@@ -3,49 +3,17 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 using T = PlayerInput.EInputType;
+using static Level;
 
 public class HeroInputTests : EngineTest
 {
-    static Vector2 cur;
     static bool Mobile => Application.isMobilePlatform;
     static void Frames(int n = 1) => Engine.RunFrames(n, Level.Dt);
     static void Seconds(float s) => Engine.RunSeconds(s, Level.Dt);
-    static void Finger(TouchPhase ph) => Input.SetTouches(new Touch(0, cur, ph));
     static Vector3 HeroPos => Level.Hero.transform.position;
     static List<AudioClip> Sounds => Level.Hero.GetComponent<AudioSource>().playedOneShots;
     static void Near(Vector3 want, Vector3 got, float tol = 0.15f) => Assert.True(Vector3.Distance(want, got) < tol, $"want {want}, got {got}");
 
-    // Mouse button b (after a hover frame, as a real cursor arrives) or finger 0 on mobile.
-    static void Press(Vector2 p, int b = 0)
-    {
-        cur = p;
-        Input.SetMousePosition(p);
-        if (Mobile) Finger(TouchPhase.Began); else { Frames(); Input.SetMouseButton(b, true); }
-        Frames();
-        if (Mobile) Finger(TouchPhase.Stationary);
-    }
-
-    static void MoveTo(Vector2 p)
-    {
-        var from = cur;
-        for (int i = 1; i <= 5; i++)
-        {
-            cur = Vector2.Lerp(from, p, i / 5f);
-            Input.SetMousePosition(cur);
-            if (Mobile) Finger(TouchPhase.Moved);
-            Frames();
-        }
-        if (Mobile) Finger(TouchPhase.Stationary);
-    }
-
-    static void Release(int b = 0)
-    {
-        if (Mobile) Finger(TouchPhase.Ended); else Input.SetMouseButton(b, false);
-        Frames();
-        Input.SetTouches();
-    }
-
-    static void Tap(Vector2 p) { Press(p); Release(); }
 
     [Fact]
     public void GameInputTurnsMouseKeysButtonsAndAxesIntoEventsAndQueries()
@@ -310,8 +278,8 @@ public class HeroInputTests : EngineTest
         Frames();
         Assert.Equal(PlayerInput.EControlType.Joystick, PlayerInput.ControlType);
         Assert.Equal(T.JoystickTwoStick, Level.Player.InputType);
-        Assert.False(Cursor.visible);
-        Assert.True(blocker.activeSelf);
+        Assert.False(Cursor.visible || !PlayMakerGUI.HideCursor);
+        Assert.True(GameInput.IsOverUI());
 
         Input.SetMousePosition(new Vector2(540, 500));
         Seconds(1.1f);
@@ -323,7 +291,7 @@ public class HeroInputTests : EngineTest
         Assert.Equal(PlayerInput.EControlType.Pointer, PlayerInput.ControlType);
         Assert.Equal(T.MouseDrag, Level.Player.InputType);
         Assert.True(Cursor.visible);
-        Assert.False(blocker.activeSelf);
+        Assert.False(GameInput.IsOverUI() || blocker.activeSelf);
     }
 
     [Theory]
