@@ -14,7 +14,7 @@ public class RobotTests : EngineTest
     class GoTo : FsmStateAction
     {
         public FsmVector3 target;
-        public override void OnUpdate() { var ai = Owner.GetComponent<RichAITarget>(); ai.targetPosition = target.Value; ai.UpdatePath(); }
+        public override void OnUpdate() { var ai = Fsm.GameObject.GetComponent<RichAITarget>(); ai.targetPosition = target.Value; ai.UpdatePath(); }
     }
 
     GameObject hero, bomb;
