@@ -318,6 +318,7 @@ public class RobotTests : EngineTest
         Run(2);
         Assert.True(Vector3.Angle(rot.transform.forward, Vector3.right) < 1);
     }
+
     [Theory]
     [InlineData(typeof(TeslaCoil_EnemyDead), "EnemyS", 3f)]
     [InlineData(typeof(TeslaCoil_EnemyDead_2), "Enemy", 3f)]
