@@ -10,13 +10,6 @@ using Xunit;
 
 public class RobotTests : EngineTest
 {
-    // The level's FollowHero FSM walks the robot to LastHeroPosition.
-    class GoTo : FsmStateAction
-    {
-        public FsmVector3 target;
-        public override void OnUpdate() { var ai = Fsm.GameObject.GetComponent<RichAITarget>(); ai.targetPosition = target.Value; ai.UpdatePath(); }
-    }
-
     GameObject hero, bomb;
     readonly GameEvent killed = ScriptableObject.CreateInstance<GameEvent>(), teleported = ScriptableObject.CreateInstance<GameEvent>();
     readonly Material[] mats = { new Material((Shader)null), new Material((Shader)null) };
@@ -74,24 +67,10 @@ public class RobotTests : EngineTest
 
     Robot NewRobot(Vector3 at, float speed = 5)
     {
-        var go = Make("Robot S", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(RichAITarget), typeof(PlayMakerFSM), typeof(PlayMakerFSM), typeof(Robot), typeof(RobotFollowBomb));
-        go.layer = 8;
-        go.transform.position = at;
-        go.GetComponent<CapsuleCollider>().center = Vector3.up;
-        go.GetComponent<RichAITarget>().maxSpeed = speed;
-        foreach (var n in new[] { "Shock", "ShockDead", "RobotRays" }) Make(n, go.transform);
-        var fsms = go.GetComponents<PlayMakerFSM>();
-        fsms[0].FsmName = "RobotPosition";
-        fsms[0].Fsm.AddState("Store", new GetPosition { vector = fsms[0].FsmVariables.GetFsmVector3("Robot3Position"), everyFrame = true });
-        fsms[1].FsmName = "FollowHero";
-        var last = fsms[1].FsmVariables.GetFsmVector3("LastHeroPosition");
-        var heroRef = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = hero };
-        fsms[1].Fsm.AddState("Follow", new GetPosition { gameObject = heroRef, vector = last, everyFrame = true }, new GoTo { target = last });
-        var robot = go.GetComponent<Robot>();
+        var robot = Level.Robot(at, 3);
+        robot.Ai.maxSpeed = speed;
         Engine.SetField(robot, "RobotKilledEvent", killed);
         Engine.SetField(robot, "RobotTeleportedEvent", teleported);
-        PlayMakerGlobals.Instance.Variables.GetFsmFloat("Robot3Speed");
-        go.SetActive(true);
         return robot;
     }
 
