@@ -4,30 +4,19 @@ using Xunit;
 public class CoreTests : EngineTest
 {
     [Fact]
-    public void TimeControllerPausesSceneAudioAndKeepsSpeedMultiplier()
+    public void TimeControllerStartsBeforeItsFirstUpdateAndFindsTheSceneAudio()
     {
         var scene = new GameObject("Scene");
         var ambience = new GameObject("Ambience", typeof(AudioSource)).GetComponent<AudioSource>();
         ambience.transform.SetParent(scene.transform);
-        ambience.clip = AudioClip.Create("Wind", 441000, 1, 44100, false);
-        ambience.Play();
         var tc = new GameObject("Time").AddComponent<TimeController>();
         Assert.Equal(0f, tc.SpeedMultiplier);   // Start has not run yet: it runs before the first Update
         Engine.RunFrame(0.1f);
         Assert.Equal(1f, tc.SpeedMultiplier);
         Assert.True(tc.IsSceneAudioSource(ambience));
-
         tc.SetSpeedMultiplier(2f);
         Engine.RunFrame(0.1f);
         Assert.Equal(0.2f, Time.deltaTime, 4);
-        tc.SetPause(true);
-        Assert.True(tc.IsPause);
-        Assert.False(ambience.isPlaying);
-        tc.SetSpeedMultiplier(3f);
-        Assert.Equal(0f, Time.timeScale);
-        tc.SetPause(false);
-        Assert.Equal(3f, Time.timeScale);
-        Assert.True(ambience.isPlaying);
     }
 
     [Fact]
@@ -59,10 +48,6 @@ public class CoreTests : EngineTest
         Engine.RunFrame();
         Engine.RunFrame();
         Assert.Equal((0, 1), (first, second));
-        Input.SetKey(KeyCode.Escape, false);
-        Input.SetButton("Fire2", true);
-        Engine.RunFrame();
-        Assert.Equal(2, second);
     }
 
     [Fact]

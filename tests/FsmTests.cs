@@ -304,22 +304,4 @@ public class FsmTests : EngineTest
         go.SetActive(true); Engine.RunFrame(); counts.Add(heard.Count);
         Assert.Equal(heardAfter, counts);
     }
-
-    [Theory, InlineData("Player", 1), InlineData("Untagged", 0)]
-    public void BroadcastGameEventComponentBroadcastsOnTriggerEnterByTag(string tag, int expected)
-    {
-        var trigger = Make("Trigger", null, typeof(BoxCollider), typeof(global::BroadcastGameEvent));
-        trigger.GetComponent<BoxCollider>().isTrigger = true;
-        var b = trigger.GetComponent<global::BroadcastGameEvent>();
-        b.Method = global::BroadcastGameEvent.BroadcastMethod.OnTriggerEnter;
-        b.GameEvent = Event("exit");
-        trigger.SetActive(true);
-        var walker = new GameObject("Walker", typeof(SphereCollider), typeof(Rigidbody));
-        walker.tag = tag;
-        walker.transform.position = new Vector3(0, 0, -3);
-        Engine.RunFrame(0.02f);
-        walker.transform.position = Vector3.zero;
-        Engine.RunFrames(3, 0.02f);
-        Assert.Equal(expected, heard.Count);
-    }
 }

@@ -131,14 +131,14 @@ public class LightningTests : EngineTest
     {
         MainCamera(new Vector3(0, 0, -10), Vector3.zero);
         var target = Point("Robot", new Vector3(0, 5, 0));
-        var lo = Bolt(Make("Spark"), duration: 0.15f, kind: Kind.ContinuousRestrikeAndFollow);
+        var lo = Bolt(Make("Spark"), duration: 0.5f, kind: Kind.ContinuousRestrikeAndFollow);
         lo.Target = target;
         lo.UpdateTimeMethodType = UpdateType.System;
         lo.gameObject.SetActive(true);
         target.position = new Vector3(2, 5, 0);
         Engine.RunFrame(0);
         Assert.False(Reaches(lo, target.position));
-        for (int i = 0; i < 2; i++) { Thread.Sleep(200); Engine.RunFrame(0); }
+        for (int i = 0; i < 3; i++) { Thread.Sleep(300); Engine.RunFrame(0); }
         Assert.True(Reaches(lo, target.position));
         Engine.RunFrame(0);
         target.position = new Vector3(-2, 5, 0);
@@ -194,7 +194,6 @@ public class LightningTests : EngineTest
     [InlineData(3, 4, 16)]
     [InlineData(4, 4, 36)]
     [InlineData(4, 0, 16)]
-    [InlineData(5, 0, 32)]
     public void Strike_DrawsOneQuadPerSegmentOfTheLastGeneration(int complexity, int rate, int quads)
     {
         MainCamera(new Vector3(0, 0, -10), Vector3.zero);

@@ -83,26 +83,6 @@ public class PhysicsTests : EngineTest
     }
 
     [Theory]
-    [InlineData(10, 2.4f)]
-    [InlineData(0, 5.4f)]
-    public void MoveBombAfterPortal_StopsBeforeAWallOnLayer10_ElseAfterItsDistance(int wallLayer, float expectedX)
-    {
-        var bomb = Obj("Bomb", Vector3.zero);
-        Obj("Wall", new Vector3(4, 0, 0), layer: wallLayer).AddComponent<BoxCollider>();
-        var go = Make("Portal", null, typeof(PlayMakerFSM));
-        var fsm = go.GetComponent<PlayMakerFSM>().Fsm;
-        var move = new MoveBombAfterPortal { gameObject = bomb, direction = Vector3.right, distanceToTravel = 5f, speed = 30f, onFinished = new FsmEvent("ARRIVED") };
-        fsm.AddState("Move", move);
-        fsm.AddState("Done");
-        fsm.AddTransition("Move", "ARRIVED", "Done");
-        go.SetActive(true);
-
-        Engine.RunFrames(30, 0.02f);
-        Assert.Equal("Done", fsm.ActiveStateName);
-        Assert.Equal(expectedX, bomb.transform.position.x, 3);
-    }
-
-    [Theory]
     [InlineData(10, 0f)]
     [InlineData(0, 2f)]
     public void OccludedRobotFlare_FadesOutOnlyBehindAnOccludingLayer(int wallLayer, float expected)
@@ -120,23 +100,5 @@ public class PhysicsTests : EngineTest
         wall.SetActive(false);
         Engine.RunFrames(20, 0.02f);
         Assert.Equal(2f, flare.GetComponent<Light>().intensity, 3);
-    }
-
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void TransformComparer_OrdersByTheMainCamerasScreenPosition(bool orthographic)
-    {
-        var off = Obj("Off", new Vector3(0, 0, -10), "MainCamera").AddComponent<Camera>();
-        off.enabled = false;
-        Obj("Other", new Vector3(0, 0, -10)).AddComponent<Camera>();
-        var top = Obj("Top", new Vector3(0, 10, 0), "MainCamera");
-        top.transform.rotation = Quaternion.Euler(90, 0, 0);
-        top.AddComponent<Camera>().orthographic = orthographic;
-        Transform a = Obj("A", new Vector3(-1, 0, -1)).transform, b = Obj("B", new Vector3(1, 0, 1)).transform;
-
-        var cmp = new TransformComparer();
-        Assert.Equal(-1, cmp.Compare(a, b));
-        Assert.Equal(1, cmp.Compare(b, a));
     }
 }

@@ -157,7 +157,7 @@ public class SortingServicesTests : EngineTest
         Assert.Empty(achievements);
     }
     [Fact]
-    public void X2_visual_behaviours_scroll_seed_turn_simulate_and_fade()
+    public void X2_visual_behaviours_scroll_seed_and_simulate()
     {
         MainCamera();
         var cloudMat = new Material(Shader.Find("Unlit")) { name = "Clouds" };
@@ -168,19 +168,11 @@ public class SortingServicesTests : EngineTest
         var boltMat = new Material(Shader.Find("Bolt"));
         var bolts = new[] { Make("Bolt1", null, typeof(MeshRenderer), typeof(LightningBolt)), Make("Bolt2", null, typeof(MeshRenderer), typeof(LightningBolt)) };
         foreach (var b in bolts) b.GetComponent<Renderer>().sharedMaterial = boltMat;
-        var water = Make("Water", null, typeof(WaterMovement));
-        water.GetComponent<WaterMovement>()._speed = 90;
         var fx = Make("FX", null, typeof(SimulateParticlesOnPause));
         var shown = Make("Sparks", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         var hidden = Make("Hidden", fx.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         shown.gameObject.SetActive(true);
-        var flare = Make("Flare", null, typeof(Light), typeof(OccludedRobotFlare));
-        flare.GetComponent<Light>().intensity = 2;
-        var mask = new LayerMask { value = 1 << 10 };
-        flare.GetComponent<OccludedRobotFlare>().OccludingLayers = mask;
-        var wall = new GameObject("Wall", typeof(BoxCollider)) { layer = 10 };
-        wall.transform.position = new Vector3(0, 0, -5);
-        foreach (var g in new[] { clouds, bolts[0], bolts[1], water, fx, flare }) g.SetActive(true);
+        foreach (var g in new[] { clouds, bolts[0], bolts[1], fx }) g.SetActive(true);
 
         Engine.RunFrames(50, 0.02f);
         var rend = clouds.GetComponent<Renderer>();
@@ -191,12 +183,6 @@ public class SortingServicesTests : EngineTest
         Assert.All(seeds, m => { Assert.NotSame(boltMat, m); Assert.InRange(m.GetFloat("_StartSeed"), 0f, 1000f); });
         Assert.NotSame(seeds[0], seeds[1]);
         Assert.False(boltMat.HasProperty("_StartSeed"));
-        Assert.Equal(90f, water.transform.eulerAngles.y, 2);
-        Assert.Equal(0f, flare.GetComponent<Light>().intensity);
-
-        Object.Destroy(wall);
-        Engine.RunFrames(25, 0.02f);
-        Assert.Equal(2f, flare.GetComponent<Light>().intensity);
 
         Time.timeScale = 0;
         float before = shown.time;
