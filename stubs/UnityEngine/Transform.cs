@@ -11,7 +11,7 @@ namespace UnityEngine
         Vector3 lp, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
         public bool hasChanged = true;
-        void Changed() => hasChanged = true;
+        void Changed() { hasChanged = true; foreach (var c in children) c.Changed(); }
 
         public Vector3 localPosition { get => lp; set { lp = value; Changed(); } }
         public Quaternion localRotation { get => lr; set { lr = value.normalized; Changed(); } }
