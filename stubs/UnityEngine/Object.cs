@@ -11,7 +11,6 @@ namespace UnityEngine
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     public partial class Object
     {
@@ -32,7 +31,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (obj) Engine.ScheduleDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowAssets) => DestroyImmediate(obj);
         public static void DontDestroyOnLoad(Object target) { var go = target as GameObject ?? (target as Component)?.gameObject; if (go) go.transform.root.gameObject.persistent = true; }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null);
@@ -63,17 +61,14 @@ namespace UnityEngine
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type t) => go.GetComponent(t);
         public Component GetComponent(string t) => go.GetComponent(t);
-        public bool TryGetComponent<T>(out T c) => go.TryGetComponent(out c);
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => go.GetComponentsInChildren(t, includeInactive);
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => go.GetComponentsInChildren(includeInactive, result);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string m, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.SendMessage(m, value, o);
         public void SendMessage(string m, SendMessageOptions o) => go.SendMessage(m, null, o);
-        public void BroadcastMessage(string m, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(m, value, o);
     }
 
     public partial class Behaviour : Component
@@ -86,16 +81,7 @@ namespace UnityEngine
     public partial class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName, 0)?.Invoke(this, null));
         public void StopCoroutine(Coroutine c) => Engine.StopCoroutine(this, c, null);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null, null);
-        public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float rate) => Engine.Invoke(this, methodName, time, rate);
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public partial class ScriptableObject : Object
@@ -132,14 +118,12 @@ namespace UnityEngine
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => !destroyed && activeFlag && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => Engine.SetActive(this, value);
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type t) => Engine.AddComponent(this, t);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public Component[] GetComponents(Type t) => components.Where(c => !c.destroyed && t.IsInstanceOfType(c)).ToArray();
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
@@ -161,8 +145,6 @@ namespace UnityEngine
         }
         public void SendMessage(string m, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) => Engine.SendMessage(this, m, value, o);
         public void SendMessage(string m, SendMessageOptions o) => Engine.SendMessage(this, m, null, o);
-        public void BroadcastMessage(string m, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver)
-        { foreach (var g in Descendants(false).ToList()) Engine.SendMessage(g, m, value, SendMessageOptions.DontRequireReceiver); }
 
         public static GameObject Find(string name)
         {
@@ -176,7 +158,6 @@ namespace UnityEngine
             return Engine.Objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(g => g.activeInHierarchy && g.tagName == tag).ToArray();
     }
 

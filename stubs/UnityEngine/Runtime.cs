@@ -12,15 +12,11 @@ namespace UnityEngine
         static float dt, udt;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime => Engine.inFixedStep ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
-        public static float smoothDeltaTime => dt;
         internal static void BeginFrame(float realDt)
         {
             udt = realDt; dt = realDt * timeScale;
@@ -53,7 +49,7 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2, JoystickButton0 = 330, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton6, JoystickButton7
     }
 
-    /// <summary>Input state is set by the host with the Set* members; "down" and "up" hold for the frame in which the state changed.</summary>
+    // Input state is set by the host with the Set* members; "down" and "up" hold for the frame in which the state changed.
     public static class Input
     {
         static readonly HashSet<object> held = new HashSet<object>(), prev = new HashSet<object>(), next = new HashSet<object>();
@@ -62,9 +58,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static Vector2 mouseScrollDelta { get; private set; }
         static Vector2 nextScroll;
-        public static bool mousePresent => true;
-        public static bool touchSupported => Application.isMobilePlatform;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
         public static Touch GetTouch(int i) => touchList[i];
@@ -73,17 +66,13 @@ namespace UnityEngine
         static bool Held(object k) => held.Contains(k);
         static bool Down(object k) => held.Contains(k) && !prev.Contains(k);
         static bool Up(object k) => !held.Contains(k) && prev.Contains(k);
-        public static bool GetKey(KeyCode k) => Held(k);
         public static bool GetKeyDown(KeyCode k) => Down(k);
-        public static bool GetKeyUp(KeyCode k) => Up(k);
         public static bool GetButton(string b) => Held("b:" + b);
         public static bool GetButtonDown(string b) => Down("b:" + b);
         public static bool GetButtonUp(string b) => Up("b:" + b);
         public static bool GetMouseButton(int b) => Held(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonDown(int b) => Down(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => Up(KeyCode.Mouse0 + b);
-        public static bool anyKey => held.Count > 0;
-        public static bool anyKeyDown => held.Any(k => !prev.Contains(k));
 
         // host side
         public static void SetMousePosition(Vector3 p) => mousePosition = p;
@@ -117,16 +106,13 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; private set; } = RuntimePlatform.WindowsPlayer;
         public static bool isMobilePlatform { get; private set; }
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static string identifier { get; set; } = "com.company.game";
         public static string version { get; set; } = "1.0";
         public static int targetFrameRate { get; set; } = -1;
         public static string lastOpenedURL { get; private set; }
-        public static bool quitRequested { get; private set; }
         public static void OpenURL(string url) => lastOpenedURL = url;
-        public static void Quit() => quitRequested = true;
         public static void SetPlatform(RuntimePlatform p, bool mobile) { platform = p; isMobilePlatform = mobile; }
-        internal static void ResetStatics() { platform = RuntimePlatform.WindowsPlayer; isMobilePlatform = false; identifier = "com.company.game"; lastOpenedURL = null; quitRequested = false; targetFrameRate = -1; }
+        internal static void ResetStatics() { platform = RuntimePlatform.WindowsPlayer; isMobilePlatform = false; identifier = "com.company.game"; lastOpenedURL = null; targetFrameRate = -1; }
     }
 
     public static class SystemInfo
@@ -136,18 +122,16 @@ namespace UnityEngine
     }
 
     public enum CursorMode { Auto, ForceSoftware }
-    public enum CursorLockMode { None, Locked, Confined }
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
         public static Texture2D texture { get; private set; }
         public static Vector2 hotspot { get; private set; }
         public static void SetCursor(Texture2D t, Vector2 hot, CursorMode mode) { texture = t; hotspot = hot; }
-        internal static void ResetStatics() { visible = true; texture = null; hotspot = Vector2.zero; lockState = CursorLockMode.None; }
+        internal static void ResetStatics() { visible = true; texture = null; hotspot = Vector2.zero; }
     }
 
-    /// <summary>Kept in memory, written to <see cref="FilePath"/> on Save and read from it when the path is set.</summary>
+    // Kept in memory, written to FilePath on Save and read from it when the path is set.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
@@ -174,9 +158,6 @@ namespace UnityEngine
         public static void SetInt(string key, int v) => values[key] = v;
         public static void SetFloat(string key, float v) => values[key] = v;
         public static void SetString(string key, string v) => values[key] = v;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
         public static void Save()
         {
             if (path == null) return;
@@ -204,38 +185,28 @@ namespace UnityEngine
         static void Add(LogType t, object m) { Logs.Add((t, m?.ToString() ?? "Null")); if (Echo || t == LogType.Exception) Console.Error.WriteLine($"[{t}] {m}"); }
         public static void Log(object m) => Add(LogType.Log, m);
         public static void Log(object m, Object context) => Add(LogType.Log, m);
-        public static void LogFormat(string f, params object[] a) => Add(LogType.Log, string.Format(f, a));
         public static void LogWarning(object m) => Add(LogType.Warning, m);
         public static void LogWarning(object m, Object context) => Add(LogType.Warning, m);
         public static void LogError(object m) => Add(LogType.Error, m);
         public static void LogError(object m, Object context) => Add(LogType.Error, m);
-        public static void LogErrorFormat(string f, params object[] a) => Add(LogType.Error, string.Format(f, a));
         public static void LogException(Exception e) => Add(LogType.Exception, e);
         public static void DrawLine(Vector3 a, Vector3 b, Color c = default, float duration = 0f) { }
         public static void DrawRay(Vector3 o, Vector3 d, Color c = default, float duration = 0f) { }
         internal static void ResetStatics() => Logs.Clear();
     }
 
-    /// <summary>Editor drawing: no window draws here, so calls only set the colour.</summary>
+    // Editor drawing: no window draws here, so calls only set the colour.
     public static class Gizmos
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 a, Vector3 b) { }
         public static void DrawSphere(Vector3 c, float r) { }
-        public static void DrawWireSphere(Vector3 c, float r) { }
         public static void DrawIcon(Vector3 c, string name, bool allowScaling = true) { }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float s) { seconds = s; } }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float? until; public float waitTime;
-        public WaitForSecondsRealtime(float t) { waitTime = t; }
-        public override bool keepWaiting { get { until ??= Time.unscaledTime + waitTime; return Time.unscaledTime < until; } }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : System.Collections.IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -244,15 +215,7 @@ namespace UnityEngine
         public void Reset() { }
     }
     public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> p) { this.p = p; } public override bool keepWaiting => !p(); }
-    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> p) { this.p = p; } public override bool keepWaiting => p(); }
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : allowSceneActivation ? 0f : 0.9f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     [Serializable]
     public struct Keyframe
@@ -269,7 +232,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
         public int length => keys.Length;
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { float s = (v1 - v0) / (t1 - t0); return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0)); }
-        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
         public float Evaluate(float t)
         {
             if (keys.Length == 0) return 0f;
