@@ -119,7 +119,8 @@ namespace UnityEngine
     public partial class MeshFilter : Component
     {
         Mesh shared;
-        bool owned;
+        int ownerId;
+        bool owned { get { return ownerId == GetInstanceID(); } set { ownerId = value ? GetInstanceID() : 0; } }
         public Mesh sharedMesh { get { return shared; } set { shared = value; owned = false; } }
         public Mesh mesh
         {
@@ -155,7 +156,8 @@ namespace UnityEngine
     public partial class Renderer : Component
     {
         Material shared;
-        bool owned;
+        int ownerId;
+        bool owned { get { return ownerId == GetInstanceID(); } set { ownerId = value ? GetInstanceID() : 0; } }
         string layerName = "Default";
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get { return layerName; } set { layerName = value ?? "Default"; } }
@@ -210,19 +212,10 @@ namespace UnityEngine
         public float intensity = 1;
     }
 
-    public struct AnimatorStateInfo
-    {
-        internal int hash;
-        public int shortNameHash { get { return hash; } }
-        public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
-    }
-
     public partial class Animator : Behaviour
     {
         Dictionary<int, object> values = new Dictionary<int, object>();
-        int state, next;
-        float fade, fading;
-        bool transition;
+        int state;
 
         public static int StringToHash(string name)
         {
@@ -242,15 +235,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { Put(StringToHash(name), value); }
         public float GetFloat(string name) { return Read<float>(StringToHash(name)); }
 
-        public void CrossFade(int stateHash, float duration) { next = stateHash; fade = duration; fading = 0; transition = true; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { hash = state }; }
-
-        void Update()
-        {
-            if (!transition) return;
-            fading += Time.deltaTime;
-            if (fading >= fade) { state = next; transition = false; }
-        }
+        public void CrossFade(int stateHash, float duration) { state = stateHash; }
     }
 
     public partial class ParticleSystem : Component
