@@ -16,7 +16,7 @@ namespace Analytics
         public void StartSession(string iosApiKey, string androidApiKey)
         {
             ApiKey = Application.platform == RuntimePlatform.IPhonePlayer ? iosApiKey : androidApiKey;
-            FlurryAndroid.sessionKey = string.IsNullOrEmpty(ApiKey) ? null : ApiKey;
+            FlurryAndroid.sessionKey = Application.platform == RuntimePlatform.Android && !string.IsNullOrEmpty(ApiKey) ? ApiKey : null;
         }
 
         public void LogUserID(string userId) { UserId = userId; }
