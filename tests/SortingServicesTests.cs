@@ -137,6 +137,7 @@ public class SortingServicesTests : EngineTest
     [InlineData("com.studio.game", "Pixel 6", "GP", "id927359460")]
     public void X1_services_keep_their_state_and_send_nothing(string identifier, string device, string key, string storeId)
     {
+        Application.SetPlatform(RuntimePlatform.Android, true);
         Application.identifier = identifier;
         SystemInfo.deviceModel = device;
         var go = Make("Services", null, typeof(FlurryStarter), typeof(SteamTester), typeof(Steampunker));
