@@ -141,11 +141,9 @@ namespace UnityEngine.UI
         [SerializeField] float min, max = 1f, current;
         [SerializeField] bool whole;
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue { get => min; set { min = value; Set(current); } }
         public float maxValue { get => max; set { max = value; Set(current); } }
         public bool wholeNumbers { get => whole; set { whole = value; Set(current); } }
         public float value { get => current; set => Set(value); }
-        public float normalizedValue { get => Mathf.Approximately(min, max) ? 0 : Mathf.InverseLerp(min, max, current); set => Set(Mathf.Lerp(min, max, value)); }
         void Set(float v)
         {
             v = Mathf.Clamp(v, min, max);
