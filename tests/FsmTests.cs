@@ -275,6 +275,7 @@ public class FsmTests : EngineTest
         GameEvent a = Event("door"), b = Event("door"), c = Event("key");
         Assert.Equal(a.UniqueEventID, b.UniqueEventID);
         Assert.NotEqual(a.UniqueEventID, c.UniqueEventID);
+        Assert.Equal(a.UniqueEventID, UnityEngine.Object.Instantiate(a).UniqueEventID);
         var order = new List<string>();
         GameEventBroadcaster.BroadcasterEventHandler first = ev => order.Add("first " + ev.UniqueEventID), second = ev => order.Add("second");
         GameEventBroadcaster.EventBroadcasted += first;

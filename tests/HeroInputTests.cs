@@ -76,6 +76,11 @@ public class HeroInputTests : EngineTest
         Assert.Equal(2, GameInput.PointerDownCount);
         Assert.Equal(124.26f, zoom, 1);
         Assert.Equal(45f, angle, 1);
+        // each frame reports its own change: back to 300 px apart, a further quarter turn
+        Input.SetTouches(new Touch(0, new Vector2(800, 500), TouchPhase.Stationary), new Touch(1, new Vector2(800, 800), TouchPhase.Moved));
+        Frames();
+        Assert.Equal(-124.26f, zoom, 1);
+        Assert.Equal(45f, angle, 1);
     }
 
     [Theory]
@@ -261,6 +266,27 @@ public class HeroInputTests : EngineTest
         Frames(3);
         Input.SetButton("Submit", true);
         Frames();
+        Assert.True(action.activeSelf);
+    }
+
+    [Fact]
+    public void BunkerInputUsesTheTouchedObjectsAction_NotOnAReleaseOverUI()
+    {
+        Level.Build();
+        var crate = new GameObject("Crate");
+        crate.transform.position = new Vector3(1, 0, 0);
+        var box = new GameObject("Box") { layer = LayerMask.NameToLayer("Ignore Raycast") };
+        box.transform.SetParent(crate.transform, false);
+        box.AddComponent<SphereCollider>();
+        var action = new GameObject("Action");
+        action.transform.SetParent(crate.transform, false);
+        action.SetActive(false);
+        new GameObject("Bunker").AddComponent<BunkerInput>();
+        var panel = new GameObject("Panel", typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster), typeof(UnityEngine.UI.Image));
+        Tap(Level.Px(1, 0));
+        Assert.False(action.activeSelf);
+        panel.SetActive(false);
+        Tap(Level.Px(1, 0));
         Assert.True(action.activeSelf);
     }
 

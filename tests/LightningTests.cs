@@ -144,6 +144,13 @@ public class LightningTests : EngineTest
         target.position = new Vector3(-2, 5, 0);
         Engine.RunFrames(2, 0);
         Assert.False(Reaches(lo, target.position));
+        // time spent inactive does not count
+        lo.gameObject.SetActive(false);
+        Thread.Sleep(400);
+        Engine.RunFrame(0);
+        lo.gameObject.SetActive(true);
+        Engine.RunFrames(2, 0);
+        Assert.False(Reaches(lo, target.position));
     }
 
     [Fact]

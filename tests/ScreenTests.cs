@@ -103,31 +103,31 @@ public class ScreenTests : EngineTest
     [Fact]
     public void U1_SettingsMenu_ShowsSavedValues_SavesChangesInDecibels_AndChainsNavigation()
     {
-        var mixer = NewMixer();
+        AudioMixer mixer = NewMixer(), musicMixer = NewMixer();
         PlayerPrefs.SetFloat("MUSIC_VOLUME", SettingsMenu.GetDecibelVolume(0.3f));
         PlayerPrefs.SetInt("QUALITY_INDEX", 1);
         PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", (int)IT.MouseTwoButtons);
         var es = Events();
         var g = Make("Settings", null, typeof(RectTransform), typeof(SettingsMenu), typeof(AudioSource));
         Slider S(string n, float max) { var sl = C<Slider>(Make(n, g.transform, typeof(Slider))); sl.wholeNumbers = true; sl.maxValue = max; On(sl.gameObject); return sl; }
-        var sliders = new[] { S("Music", 10), S("Sfx", 10), S("Quality", 2), S("Input", 1), S("Joystick", 1) };
+        var sliders = new[] { S("Music", 10), S("Sfx", 20), S("Quality", 2), S("Input", 1), S("Joystick", 1) };
         var menu = C<SettingsMenu>(g);
         (menu.MusicSlider, menu.SfxSlider, menu.QualitySlider, menu.InputSlider, menu.JoystickInputSlider) = (sliders[0], sliders[1], sliders[2], sliders[3], sliders[4]);
-        menu.MusicMixer = new AudioMixerGroup(mixer, "Music"); menu.SfxMixer = new AudioMixerGroup(mixer, "Sfx");
+        menu.MusicMixer = new AudioMixerGroup(musicMixer, "Music"); menu.SfxMixer = new AudioMixerGroup(mixer, "Sfx");
         menu.AudioSource = C<AudioSource>(g); menu.SliderSound = Clip("tick", 0.1f);
         On(g);
         Engine.RunFrame();
 
-        // saved 0.3 and default 0.6 on 0..10, quality 1, right mouse, default (left) joystick
-        Assert.Equal(new[] { 3f, 6f, 1f, 1f, 1f }, sliders.Select(x => x.value));
+        // saved 0.3 on 0..10 and default 0.6 on 0..20, quality 1, right mouse, default (left) joystick
+        Assert.Equal(new[] { 3f, 12f, 1f, 1f, 1f }, sliders.Select(x => x.value));
         Assert.Empty(menu.AudioSource.playedOneShots);
 
-        sliders[1].value = 5;
+        sliders[1].value = 10;
         Assert.Equal(-6.0206f, Mixer(mixer, "SfxVolume"), 3);
         Assert.Equal(Mixer(mixer, "SfxVolume"), PlayerPrefs.GetFloat("SFX_VOLUME"));
         Assert.Single(menu.AudioSource.playedOneShots);
         sliders[0].value = 0;
-        Assert.Equal(-144f, Mixer(mixer, "MusicVolume"));
+        Assert.Equal(-144f, Mixer(musicMixer, "MusicVolume"));
         sliders[2].value = 0; sliders[3].value = 0; sliders[4].value = 0;
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Equal(0, PlayerPrefs.GetInt("QUALITY_INDEX"));
@@ -272,16 +272,19 @@ public class ScreenTests : EngineTest
     {
         string[] Drawn() => GUI.drawnThisFrame.Select(d => d.text).ToArray();
         Toast.MakeToast("First");
-        Toast.MakeToast("Second");
+        Toast.Anchor = Toast.ToastAnchor.MiddleTop;
+        try { Toast.MakeToast("Second"); }
+        finally { Toast.Anchor = Toast.ToastAnchor.MiddleBottom; }
         Engine.RunFrame();
         Assert.Equal(new[] { "First" }, Drawn());
+        Assert.InRange(GUI.drawnThisFrame[0].rect.y, Screen.height / 2, Screen.height);
         Frames(2f);
         Toast.MakeToast("First");
         Frames(1.5f);
         Assert.Equal(new[] { "First" }, Drawn());
         Frames(1.5f);
         Assert.Equal(new[] { "Second" }, Drawn());
-        Assert.InRange(GUI.drawnThisFrame[0].rect.y, Screen.height / 2, Screen.height);
+        Assert.InRange(GUI.drawnThisFrame[0].rect.y, 0, Screen.height / 2);
         Frames(3f);
         Assert.Empty(Drawn());
         Assert.Null(GameObject.Find("Toast Message"));
@@ -390,7 +393,7 @@ public class ScreenTests : EngineTest
         Assert.Equal("show", back.AudioSource.playedOneShots.Single().name);
         Key(KeyCode.Escape);
         Assert.True(fadeOut.enabled);
-        Assert.Equal(2, back.AudioSource.playedOneShots.Count);
+        Assert.Equal(new[] { "show", "hide" }, back.AudioSource.playedOneShots.Select(c => c.name));
     }
 
     [Fact]
@@ -691,13 +694,14 @@ public class ScreenTests : EngineTest
         Globals.GetFsmString("LoadLevel").Value = "Level2";
         var overlay = C<Image>(Make("Overlay", null, typeof(Image)));
         var g = Make("Reload", null, typeof(LevelReloading));
-        C<LevelReloading>(g).BlackOverlay = overlay;
+        (C<LevelReloading>(g).BlackOverlay, C<LevelReloading>(g).fadeTime) = (overlay, 2f);
         On(g);
         Time.timeScale = 0;
         Engine.RunFrame();
         Assert.True(overlay.gameObject.activeSelf);
-        Frames(0.5f);
+        Frames(1f);
         Assert.InRange(overlay.color.a, 0.4f, 0.6f);
+        Frames(0.5f);
         Assert.Null(GameObject.Find("Level2Root"));
         Frames(0.6f);
         Assert.NotNull(GameObject.Find("Level2Root"));
@@ -766,8 +770,8 @@ public class ScreenTests : EngineTest
         float k = mobile ? 1f : 0.7f;
         Assert.Equal((k, new Vector2(100 * k, 50 * k)), (scaled.transform.localScale.x, C<RectTransform>(scaled).anchoredPosition));
         Assert.Equal(new Vector2(70, 35), C<RectTransform>(bag).anchoredPosition);
-        Assert.Equal((18, 11, true), (C<Text>(text).fontSize, C<Text>(text).resizeTextMinSize, C<Text>(text).resizeTextForBestFit));
-        Assert.Equal((17.5f, 11.4f, true), (C<TextMeshProUGUI>(tmp).fontSize, C<TextMeshProUGUI>(tmp).fontSizeMin, C<TextMeshProUGUI>(tmp).enableAutoSizing));
+        Assert.Equal(mobile ? (18, 11, true) : (18, 14, false), (C<Text>(text).fontSize, C<Text>(text).resizeTextMinSize, C<Text>(text).resizeTextForBestFit));
+        Assert.Equal(mobile ? (17.5f, 11.4f, true) : (18f, 14f, false), (C<TextMeshProUGUI>(tmp).fontSize, C<TextMeshProUGUI>(tmp).fontSizeMin, C<TextMeshProUGUI>(tmp).enableAutoSizing));
         Assert.Equal(mobile, Globals.GetFsmBool("Portrait").Value);
         Assert.Equal((true, false), (C<Animator>(current).GetBool("Current"), C<Animator>(other).GetBool("Current")));
 

@@ -69,6 +69,7 @@ public class BackButtonOnLevel : MonoBehaviour {
                 return;
             }
 
+            bool closing = false;
             if (!menuScreen.activeSelf && menuButton.interactable) {
                 OpenMenuScreen();
             }
@@ -77,13 +78,14 @@ public class BackButtonOnLevel : MonoBehaviour {
                 foreach(var f in fsms) {
                     if(f.FsmName == "FadeOut") {
                         f.enabled = true;
+                        closing = true;
                     }
                 }
             }
 
             // Read after opening, so the show clip plays on open and the hide clip plays on close,
-            // since closing has not yet deactivated the menu.
-            PlaySound(menuScreen.activeSelf ? AudioClipShow : AudioClipHide);
+            // though closing has not yet deactivated the menu.
+            PlaySound(menuScreen.activeSelf && !closing ? AudioClipShow : AudioClipHide);
 		}
 	}
 

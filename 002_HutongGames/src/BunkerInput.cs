@@ -28,6 +28,9 @@ public class BunkerInput : MonoBehaviour
 
 	private void Update()
 	{
+		rcPointer.position = InputUtils.GetPointerPosition();
+		uiRaycasts.Clear();
+		EventSystem.current.RaycastAll(rcPointer, uiRaycasts);
 		// Ignores a release if the pointer was over UI on the previous frame.
 		if (!wasOverUI && uiRaycasts.Count == 0 && InputUtils.GetPointerUpEvent())
 		{

@@ -661,8 +661,7 @@ public class GameInput : MonoBehaviour
 
                 RotateGesture(rotationAngleDifferece);
 
-                // The reference becomes last frame's finger angle, not the angle just measured.
-                previousAngle = Angle(pointers[pos1.fingerId].PreviousFramePosition, pointers[pos2.fingerId].PreviousFramePosition);
+                previousAngle = angle;
             }
         }
     }
@@ -690,7 +689,7 @@ public class GameInput : MonoBehaviour
                     // they pinched together.
                     ZoomGesture(zoom - previousZoom);
 
-                    previousZoom = Vector2.Distance(pointers[pos1.fingerId].PreviousFramePosition, pointers[pos2.fingerId].PreviousFramePosition);
+                    previousZoom = zoom;
                 }
             }
         }

@@ -13,14 +13,13 @@ public class LevelReloading : MonoBehaviour
     AsyncOperation loading;
 
     /// <summary>
-    /// The loop ends when t passes 1 whatever fadeTime is, so a fadeTime above 1 loads before the
-    /// overlay is fully clear.
+    /// Fades the overlay from black to clear over fadeTime seconds, then loads the next scene.
     /// </summary>
     private IEnumerator Start()
     {
         BlackOverlay.gameObject.SetActive(true);
         float t = 0;
-        while (t <= 1)
+        while (t <= fadeTime)
         {
             // Unscaled time keeps the fade running while the game is paused.
             t += Time.unscaledDeltaTime;

@@ -20,9 +20,7 @@ public class PlatformDependantTextSize : MonoBehaviour {
 
     private void ApplyValues() {
 
-        // Always uses the mobile options, whatever the platform. The desktop values are never
-        // applied.
-        var options = mobile;
+        var options = Application.isMobilePlatform ? mobile : desktop;
 
         Text text = GetComponent <Text>();
         if (text) {

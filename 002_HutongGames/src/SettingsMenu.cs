@@ -40,7 +40,7 @@ public class SettingsMenu : MonoBehaviour
         // Stored dB is turned back to 0..1, scaled to the slider range and rounded. For example,
         // -4.4 dB with maxValue 10 gives 0.6*10 = 6.
         MusicSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( musicVolume ) * MusicSlider.maxValue );
-		SfxSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * MusicSlider.maxValue );
+		SfxSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * SfxSlider.maxValue );
 		QualitySlider.value = (float)quality;
         // Input slider 0 means the left base layout. The joystick slider is reversed: 1 means the
         // left joystick layout.
@@ -118,7 +118,7 @@ public class SettingsMenu : MonoBehaviour
 	{
 		float normalizedVolume = v / MusicSlider.maxValue;
 		float volumeDecibel = GetDecibelVolume(normalizedVolume);
-		SfxMixer.audioMixer.SetFloat( MUSIC_PARAM, volumeDecibel );
+		MusicMixer.audioMixer.SetFloat( MUSIC_PARAM, volumeDecibel );
 		PlayerPrefs.SetFloat( MUSIC_KEY, volumeDecibel );
 	}
 

@@ -21,8 +21,7 @@ namespace MP.Utils {
         static readonly Queue<ToastBehaviour> pendingToasts = new Queue<ToastBehaviour>();
 
         public static void MakeToast(string text, bool dontRepeatCurrent = true) {
-            // This overload always anchors at MiddleBottom. It ignores the static Anchor field.
-            MakeToast(text, Short, ToastAnchor.MiddleBottom, dontRepeatCurrent);
+            MakeToast(text, Short, Anchor, dontRepeatCurrent);
         }
 
         public static void MakeToast(string text, ToastAnchor anchor, bool dontRepeatCurrent = true) {
