@@ -273,14 +273,9 @@ public class HeroInputTests : EngineTest
     public void BunkerInputUsesTheTouchedObjectsAction_NotOnAReleaseOverUI()
     {
         Level.Build();
-        var crate = new GameObject("Crate");
-        crate.transform.position = new Vector3(1, 0, 0);
-        var box = new GameObject("Box") { layer = LayerMask.NameToLayer("Ignore Raycast") };
-        box.transform.SetParent(crate.transform, false);
-        box.AddComponent<SphereCollider>();
-        var action = new GameObject("Action");
-        action.transform.SetParent(crate.transform, false);
-        action.SetActive(false);
+        var trigger = Level.Trigger(1, 0);
+        var action = trigger.transform.parent.Find("Action").gameObject;
+        Object.DestroyImmediate(trigger); // only BunkerInput uses the Action here
         new GameObject("Bunker").AddComponent<BunkerInput>();
         var panel = new GameObject("Panel", typeof(Canvas), typeof(UnityEngine.UI.GraphicRaycaster), typeof(UnityEngine.UI.Image));
         Tap(Level.Px(1, 0));
