@@ -65,9 +65,13 @@ public class CoreTests : EngineTest
     class Service : Analytics.MonoSingleton<Service> { }
 
     [Fact]
-    public void DestroyedMonoSingletonReadsAsNullForTheRestOfTheRun()
+    public void DestroyedMonoSingletonReadsAsNullForTheRestOfTheRun_ADestroyedDuplicateLeavesIt()
     {
         var s = Service.Instance;
+        Assert.True(s);
+        Assert.Same(s, Service.Instance);
+        Object.Destroy(new GameObject("Duplicate").AddComponent<Service>());
+        Engine.RunFrame();
         Assert.True(s);
         Assert.Same(s, Service.Instance);
         Object.Destroy(s.gameObject);

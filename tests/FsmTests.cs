@@ -150,23 +150,23 @@ public class FsmTests : EngineTest
         Assert.Equal(alphaAfter, sprite.color.a);
     }
 
-    [Fact]
-    public void TurnOnBoxColliderKeepsApplyingBothFlagsToTheTarget()
+    [Theory, InlineData(true), InlineData(false)]
+    public void TurnOnBoxColliderAppliesBothFlags_EveryFrameOnlyWhenAsked(bool everyFrame)
     {
         var target = Box("Door", Vector3.zero);
         var collider = target.GetComponent<Collider>();
         var pm = Machine(new TurnOnBoxCollider
         {
             target = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = target },
-            enabledValue = false, triggerValue = true
+            enabledValue = false, triggerValue = true, everyFrame = everyFrame
         });
         Engine.RunFrame();
         Assert.False(collider.enabled);
         Assert.True(collider.isTrigger);
         collider.enabled = true;
         Engine.RunFrame();
-        Assert.False(collider.enabled);
-        Assert.Equal("Run", pm.ActiveStateName);
+        Assert.Equal(!everyFrame, collider.enabled);
+        Assert.Equal(everyFrame ? "Run" : "Done", pm.ActiveStateName);
     }
 
     [Theory, InlineData(19.9f, "Lower"), InlineData(20f, "Equal"), InlineData(25f, "Greater")]
@@ -247,9 +247,10 @@ public class FsmTests : EngineTest
     }
 
     [Theory, InlineData(0, 2.4f), InlineData(10, 1.8f)]
-    public void MoveBombAfterPortalSlidesUntilItsDistanceOrAnObstacleOnLayer10(int wallLayer, float endZ)
+    public void MoveBombAfterPortalSlidesInTheWorldDirectionUntilItsDistanceOrAnObstacleOnLayer10(int wallLayer, float endZ)
     {
         var bomb = new GameObject("Bomb");
+        bomb.transform.rotation = Quaternion.Euler(0, 90, 0);
         Box("Wall", new Vector3(0, 0, 3.4f), wallLayer);
         var pm = Machine(new MoveBombAfterPortal { gameObject = bomb, direction = new Vector3(0, 0, 5), distanceToTravel = 2, onFinished = Yes });
         Engine.RunFrames(3, 0.02f);

@@ -338,4 +338,22 @@ public class RobotTests : EngineTest
         Run(wait);
         Assert.Equal((5, false, isCoil), (kills.Value, bot.activeSelf, parts["_SphereX"].activeSelf));
     }
+
+    [Fact]
+    public void TeslaCoil_EnemyDead_CountsAndRemovesEachRobotEnteringDuringItsWait_Once()
+    {
+        Scene();
+        var kills = FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled");
+        FsmVariables.GlobalVariables.GetFsmBool("HeroMoving").Value = true;
+        var first = OldBot("EnemyS", new Vector3(0, 0.5f, 12), typeof(Follow));
+        var second = OldBot("EnemyS", new Vector3(0.8f, 0.5f, 13), typeof(Follow));
+        second.AddComponent<SphereCollider>();
+        var coil = Box("Coil", new Vector3(0, 0, 9), new Vector3(2, 4, 1), typeof(TeslaCoil_EnemyDead));
+        foreach (var n in new[] { "_SparkRobot1", "_FX", "_Sphere", "_SphereX", "_EnemyCollider", "_BlockCollider" })
+            Set(coil.GetComponent<TeslaCoil_EnemyDead>(), n, Part(coil.transform, n));
+        coil.SetActive(true);
+
+        Run(5);
+        Assert.Equal((2, false, false), (kills.Value, first.activeSelf, second.activeSelf));
+    }
 }

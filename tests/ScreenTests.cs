@@ -327,6 +327,14 @@ public class ScreenTests : EngineTest
         TimeController.Instance.SetPause(true);
         panel.SetActive(false);
         Assert.Equal(2f, Time.timeScale);
+
+        var free = Make("FreePanel", null, typeof(MenuPanel));
+        C<MenuPanel>(free).PauseGame = false;
+        var menu = C<Button>(Obj("MenuButton", free.transform, typeof(Button)));
+        On(free);
+        Engine.RunFrame();
+        menu.onClick.Invoke();
+        Assert.Equal(2f, Time.timeScale);
     }
 
     [Fact]

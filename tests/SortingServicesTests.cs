@@ -60,6 +60,7 @@ public class SortingServicesTests : EngineTest
         hit.gameObject.AddComponent<HitPointEffect>();
         Engine.RunFrame(0.02f);
         Assert.Equal(965, Order(hit));
+        Assert.Equal("Units", hit.GetComponentInChildren<Renderer>().sortingLayerName);
 
         Object.Destroy(high.gameObject);
         Engine.RunFrames(2, 0.02f);

@@ -78,6 +78,10 @@ public class LayerManager : MonoBehaviour
     {
         layerObjectsMoving.Add(obj);
         renderers.Add(obj, obj.GetComponentsInChildren<Renderer>(true));
+        foreach (var item in renderers[obj])
+        {
+            item.sortingLayerName = "Units";
+        }
         OnDestroyEvent go = obj.gameObject.AddComponent<OnDestroyEvent>();
         go.onFocus.AddListener(DestroyedGameObject);
     }

@@ -56,8 +56,8 @@ public class MenuPanel : MonoBehaviour
 			if (b.name.Contains("Exit") || b.name.Contains("Restart") || b.name.Contains("Next") || b.name.Contains("Menu") || b.name.Contains("Resume"))
 			{
 				// tc is only set by OnEnable, and only when PauseGame is on and a "Controllers"
-				// object exists.
-				b.onClick.AddListener(()=> { tc.SetPause(false); });
+				// object exists; without it there is no pause to undo.
+				b.onClick.AddListener(()=> { if (tc != null) tc.SetPause(false); });
 			}
 		}
 	}

@@ -47,7 +47,7 @@ public class MoveBombAfterPortal : FsmStateAction
             return;
         }
 
-        gameObject.Value.transform.Translate(dir * speed.Value * Time.fixedDeltaTime);
+        gameObject.Value.transform.Translate(dir * speed.Value * Time.fixedDeltaTime, Space.World);
 
         // Measured in a straight line from where the state was entered.
         if (Vector3.Distance(startPos, gameObject.Value.transform.position) >= distanceToTravel.Value)

@@ -18,8 +18,8 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 
 	void OnTriggerEnter(Collider other) {
 		if (other.tag == "Enemy") {
-			// Only one enemy is tracked, and EnemyDying acts on whatever Enemy holds when the wait
-			// ends. "Enemy" objects need FollowHero, FollowBomb, HeroAttack, RichAITarget, an
+			// Each entering enemy gets its own wait, and EnemyDying acts on that enemy. "Enemy"
+			// objects need FollowHero, FollowBomb, HeroAttack, RichAITarget, an
 			// AudioSource and a "ShockDead" child.
 			Enemy = other.gameObject;
 
@@ -34,7 +34,7 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 			_SparkRobot1.SetActive (true);
-			StartCoroutine(Wait3s ());
+			StartCoroutine(Wait3s (Enemy));
 		}
 
 		if (other.tag == "EnemyS") {
@@ -50,12 +50,16 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 			_SparkRobot1.SetActive (true);
-			StartCoroutine(Wait3s ());
+			StartCoroutine(Wait3s (Enemy));
 		}
 	}
 
-	void EnemyDying(){
-        GameObject shock = (GameObject)Enemy.transform.Find( "ShockDead" ).gameObject;
+	void EnemyDying(GameObject enemy){
+		// A second collider of an enemy already removed is not counted again.
+		if (!enemy.activeSelf)
+			return;
+
+        GameObject shock = (GameObject)enemy.transform.Find( "ShockDead" ).gameObject;
 		shock.SetActive (false);
 		_SparkRobot1.SetActive (false);
 
@@ -70,12 +74,12 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
             // After the kill, the enemy collider is turned off and the block collider turned on.
             _EnemyCollider.SetActive(false);
             _BlockCollider.SetActive(true);
-        Enemy.SetActive( false );
+        enemy.SetActive( false );
 	}
 
-	IEnumerator Wait3s() {
+	IEnumerator Wait3s(GameObject enemy) {
 		// The shock effects stay visible for these 3 s before the enemy is removed.
 		yield return new WaitForSeconds (3f);
-		EnemyDying ();
+		EnemyDying (enemy);
 	}
 }

@@ -15,7 +15,7 @@ namespace Analytics
         {
             get
             {
-                // After any instance is destroyed, this returns null for the rest of the run
+                // After the instance is destroyed, this returns null for the rest of the run
                 // rather than creating a new one.
                 if (s_IsDestroyed)
                     return null;
@@ -38,6 +38,10 @@ namespace Analytics
 
         protected virtual void OnDestroy()
         {
+            // A duplicate being destroyed leaves the real instance alone.
+            if (s_Instance != null && s_Instance != this)
+                return;
+
             if (s_Instance)
                 Destroy(s_Instance);
 

@@ -19,8 +19,13 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			// Never calls Finish, so OnUpdate re-applies both flags every frame.
 			SetBool();
+
+			// With everyFrame set, OnUpdate re-applies both flags until the state exits.
+			if (!everyFrame)
+			{
+				Finish();
+			}
 		}
 
 		public override void OnUpdate()
