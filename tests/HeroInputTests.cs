@@ -186,6 +186,33 @@ public class HeroInputTests : EngineTest
     }
 
     [Theory]
+    [InlineData(T.TouchDrag)]
+    [InlineData(T.TouchHold)]
+    public void TouchSchemesDropATappedTriggerWhenTheGroundIsTappedBeforeReachingIt(T scheme)
+    {
+        Level.Build(scheme, true);
+        var action = Level.Trigger(0, -12).transform.parent.Find("Action").gameObject;
+        Tap(Level.Px(0, -12));
+        Seconds(0.2f);
+        Tap(Level.Px(3.5f, -9.5f));
+        Seconds(4);
+        Near(new Vector3(3.5f, 0, -9.5f), HeroPos, 0.25f);
+        Assert.False(action.activeSelf);
+    }
+
+    [Theory]
+    [InlineData(T.TouchDrag, true)]
+    public void DragSchemesAimOnlyFromAPressOnTheHero(T scheme, bool mobile)
+    {
+        Level.Build(scheme, mobile);
+        Tap(Level.Px(0, 0));
+        Press(Level.Px(4, -4));
+        MoveTo(Level.Px(4, 2));
+        Frames();
+        Assert.False(Level.HeroScript.IsThrowMode);
+    }
+
+    [Theory]
     [InlineData(0.3f, false)]
     [InlineData(0.4f, true)]
     public void TouchHoldAimsOnlyAfterHoldingLongerThanThreshold(float hold, bool aiming)

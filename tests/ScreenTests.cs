@@ -739,7 +739,7 @@ public class ScreenTests : EngineTest
 
         var adjust = Obj("Adjust", null, typeof(AdjustResolutionToAspectRatio));
         var frame = With<WideScreenFrame>("Frame", f => { });
-        var narrowFrame = With<WideScreenFrame>("NarrowFrame", f => f.DisplayWhenAboveRatio = 1.5f);
+        var frameOver3To2 = With<WideScreenFrame>("FrameOver3To2", f => f.DisplayWhenAboveRatio = 1.5f);
         var onMobile = Make("OnMobile");
         With<ActivateOnPlatform>("ByPlatform", a => { a.TargetGameobject = onMobile; a.Mobile = true; });
         GameObject small = Make("Small"), big = Make("Big");
@@ -768,8 +768,8 @@ public class ScreenTests : EngineTest
         Engine.RunFrame();
 
         Assert.Equal((1920, 1080, mobile), (Screen.width, Screen.height, Screen.fullScreen));
-        Assert.True(frame);
-        Assert.False(narrowFrame);
+        Assert.False(frame);
+        Assert.True(frameOver3To2);
         Assert.Equal(mobile, onMobile.activeSelf);
         Assert.Equal((true, false), (small.activeSelf, big.activeSelf));
         Assert.Equal((!mobile, mobile), (dragHint.activeSelf, touchHint.activeSelf));
@@ -786,7 +786,7 @@ public class ScreenTests : EngineTest
         SceneManager.RegisterScene("Next", null);
         SceneManager.LoadScene("Next");
         Engine.RunFrame();
-        Assert.True(frame);
+        Assert.True(frameOver3To2);
         Assert.False(adjust);
     }
 

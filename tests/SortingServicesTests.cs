@@ -303,8 +303,17 @@ public class SortingServicesTests : EngineTest
         Engine.RunSeconds(2, 0.02f);
 
         float x = 10 * Mathf.Tan(30 * Mathf.Deg2Rad) * 4f / 3f * 0.5f;
-        Assert.True(player.GetComponent<NavMeshAgent>().hasPath);
+        var agent = player.GetComponent<NavMeshAgent>();
+        Assert.True(agent.hasPath);
         Assert.True(Vector3.Distance(new Vector3(x, 0, 0), player.transform.position) < 1e-3f);
+
+        Object.Destroy(player);
+        Engine.RunFrame(0.02f);
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 300), phase = TouchPhase.Began });
+        Engine.RunFrame(0.02f);
+        Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(100, 300), phase = TouchPhase.Ended });
+        Engine.RunFrame(0.02f);
+        Assert.True(Vector3.Distance(new Vector3(x, 0, 0), agent.destination) < 1e-3f);
     }
     [Fact]
     public void X2_VincentInteractionSign_fades_in_near_a_usable_trigger_and_stays_upright()

@@ -13,6 +13,11 @@ public class PlayerMovement : MonoBehaviour
         GameInput.PointerTap += GameInput_PointerTap;
     }
 
+    private void OnDestroy()
+    {
+        GameInput.PointerTap -= GameInput_PointerTap;
+    }
+
     private void GameInput_PointerTap(Vector2 pointerPosition, int pointerID)
     {
         // Tap positions hit the y = 0 plane, then snap to the nearest NavMesh point within 1000

@@ -83,8 +83,10 @@ public class TouchDragInput : PlayerInputModule
         if(Hero.IsThrowing || !InputEnabled || GameInput.IsOverUI(pointerID))
             return;
 
-        // Reset per press so PointerUp ignores short presses that never passed the drag threshold.
+        // Reset per press so PointerUp ignores short presses that never passed the drag threshold,
+        // and only a press on the hero aims.
         dragAmount = 0;
+        isAiming = false;
 
         if (Hero.IsThrowMode)
         {
@@ -173,6 +175,9 @@ public class TouchDragInput : PlayerInputModule
         // Pointer has been released with other finger, cancel everything
         if (GameInput.PointerDownCount > 0)
             return;
+
+        // A new tap drops a pending trigger; tapping a trigger sets it again below.
+        clickedTrigger = null;
 
         // Stop moving if pointer over player
         if(IsPointerAbovePlayer(pointerPosition))

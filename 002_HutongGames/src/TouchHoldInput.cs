@@ -169,6 +169,9 @@ public class TouchHoldInput : PlayerInputModule
         if (GameInput.PointerDownCount > 0)
             return;
 
+        // A new tap drops a pending trigger; tapping a trigger sets it again below.
+        clickedTrigger = null;
+
         // Stop moving if pointer over player
         if (IsPointerAbovePlayer(pointerPosition))
         {

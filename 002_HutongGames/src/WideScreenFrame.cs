@@ -7,8 +7,8 @@ public class WideScreenFrame : MonoBehaviour
     private void Start()
     {
         float currentRatio = (float)Screen.width / (float)Screen.height;
-        // At or below the ratio (4:3 = 1.33) the frame survives scene loads.
-        if (currentRatio <= DisplayWhenAboveRatio)
+        // Above the ratio (a screen wider than 16:9) the frame stays and survives scene loads.
+        if (currentRatio > DisplayWhenAboveRatio)
         {
             DontDestroyOnLoad(gameObject);
         }
