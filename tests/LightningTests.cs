@@ -84,6 +84,14 @@ public class LightningTests : EngineTest
         Assert.False(lo.gameObject.activeSelf);
         Assert.True(Near(lo.transform.localPosition, new Vector3(0, 1, 0)));
         Assert.True(Quaternion.Angle(lo.transform.localRotation, turned) < 0.01f);
+
+        // Left active after its timeout, the one strike ends once and stays hidden.
+        Engine.SetField(lo, "deactivateObjectAfterTimeout", false);
+        lo.Show(target);
+        Engine.RunFrames(8, 0.25f);
+        Assert.Equal(2, raised);
+        Assert.True(lo.gameObject.activeSelf);
+        Assert.Equal(0, MeshOf(lo).colors32[0].a);
     }
 
     [Fact]
@@ -218,12 +226,14 @@ public class LightningTests : EngineTest
     {
         MainCamera(new Vector3(0, 0, -10), Vector3.zero);
         var lo = Bolt(Make("Spark"), complexity: 2, rate: rate);
+        lo.OrientUpToCamera = true;
         lo.gameObject.SetActive(true);
         lo.Show(new Vector3(0, 10, 0));
         var m = MeshOf(lo);
         Assert.Equal(brightness, Enumerable.Range(0, brightness.Length).Select(q => m.colors32[q * 4].r).ToArray());
         Assert.Equal(brightness.Length * 4, m.vertexCount);
         foreach (int q in forks) Assert.True(Near(QuadStart(m, q), QuadEnd(m, q - 2)));
+        Assert.Contains(Enumerable.Range(0, brightness.Length), q => Mathf.Abs(QuadEnd(m, q).x) > 1e-3f);
     }
 
     [Theory]
@@ -236,7 +246,7 @@ public class LightningTests : EngineTest
         lo.NormalOffsetAmountFactor = 0.1f;
         lo.OrientUpToCamera = orientToCamera;
         lo.gameObject.SetActive(true);
-        lo.Show(new Vector3(0, 10, 0));
+        lo.Show(new Vector3(10, 0, 0));
         lo.Show(new Vector3(0, 10, 0));
         var joints = Enumerable.Range(0, 15).Select(q => QuadEnd(MeshOf(lo), q)).ToArray();
         Assert.All(joints, j => Assert.True(Mathf.Abs(j.x * axisX + j.z * axisZ) <= 2f && Mathf.Abs(j.x * axisZ - j.z * axisX) < 1e-4f));

@@ -207,6 +207,9 @@ namespace Lightning
             switch (lightningRenderingType)
             {
                 case LightningRenderingType.SimpleAndKeepPosition:
+                    // A strike that timed out and was left active stays hidden until the next Show.
+                    if (positionReturned && !deactivateObjectAfterTimeout) break;
+
                     // UpdateFading is true once per expiry; for a single strike that ends the
                     // effect.
                     if (UpdateFading())
@@ -216,6 +219,7 @@ namespace Lightning
                         RestorePositionAfterShow();
                         NeedDeactivation(this);
                         if (deactivateObjectAfterTimeout) gameObject.SetActive(false);
+                        else lMesh.Alpha = 0;
                         return;
                     }
 

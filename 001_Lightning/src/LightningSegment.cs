@@ -56,6 +56,9 @@ namespace Lightning
             // segment's current ends.
             if (dirty) ReCache();
 
+            // Copied first: if begin is this same object, writing begin.end overwrites this.end.
+            Vector3 segmentEnd = this.end;
+
             // The new joint is the midpoint pushed sideways, written into begin.end so both halves
             // can share it by ref.
             begin.end.x = cachedMidpoint.x + rightOffsetVector.x * randomizedOffsetValue;
@@ -65,7 +68,7 @@ namespace Lightning
             // Begin must be reset before end, because end reads begin.end as its start. If begin
             // is this same object, start is read before it is overwritten.
             begin.Reset(ref start, ref begin.end, generation, GetNewSegmentType(this, true));
-            end.Reset(ref begin.end, ref this.end, generation, GetNewSegmentType(this, false));
+            end.Reset(ref begin.end, ref segmentEnd, generation, GetNewSegmentType(this, false));
         }
 
         /// <summary>

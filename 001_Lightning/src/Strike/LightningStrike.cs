@@ -55,9 +55,10 @@ namespace Lightning.Strike
         {
             Vector3 right = Vector3.right;
 
-            // Uses segment 0's direction from the previous strike, because segment 0 is not reset
-            // until RecalculateSegments.
-            Vector3 d = segments[0].Direction;
+            // This strike's own direction; segment 0 still holds the previous strike until
+            // RecalculateSegments.
+            Vector3 d = to - from;
+            MathUtils.FastNormalize(ref d);
             Vector3 l = lookAt;
             MathUtils.Cross(ref d, ref l, ref right);
 

@@ -57,8 +57,9 @@ namespace Lightning.Strike
         {
             Vector3 right = Vector3.right;
 
-            // The direction comes from the previous strike, since segment 0 is reset only later.
-            Vector3 d = segments[0].Direction;
+            // This strike's own direction, since segment 0 still holds the previous strike here.
+            Vector3 d = to - from;
+            MathUtils.FastNormalize(ref d);
             Vector3 l = lookAt;
             MathUtils.Cross(ref d, ref l, ref right);
 
