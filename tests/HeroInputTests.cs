@@ -129,6 +129,10 @@ public class HeroInputTests : EngineTest
         Seconds(0.5f);
         Near(stopped, HeroPos, 0.01f);
         Assert.True(stopped.x > 2);
+        Press(Level.Px(-6, 4)); // after a plain tap on the hero, a drag from elsewhere does not aim
+        MoveTo(Level.Px(-6, 10));
+        Assert.False(Level.HeroScript.IsThrowMode);
+        Release();
 
         Tap(Level.Px(0, -12));
         for (int i = 0; i < 600 && !action.activeSelf; i++) Frames();
@@ -177,7 +181,7 @@ public class HeroInputTests : EngineTest
             Seconds(0.5f);
             Assert.True(bomb.activeSelf);
             Near(new Vector3(0, 1, 6 * side), bomb.transform.position);
-            Assert.Equal(HeroPos, target.Value);
+            Near(new Vector3(0, 1, 6 * side), target.Value);
             Assert.Contains(Level.Throw, Sounds);
         }
         Assert.False(Level.HeroScript.IsThrowMode);
@@ -360,7 +364,7 @@ public class HeroInputTests : EngineTest
         Assert.True(bomb.gameObject.activeSelf && bomb.GetChild(0).gameObject.activeSelf && !bomb.GetChild(1).gameObject.activeSelf);
         Near(new Vector3(40, 1, 10), bomb.position);
         Assert.True(bomb.GetComponent<PlayMakerFSM>().FsmVariables.GetFsmBool("Bomb2Down").Value);
-        Assert.Equal(HeroPos, FsmVariables.GlobalVariables.GetFsmVector3("ThrowTarget").Value);
+        Near(new Vector3(40, 1, 10), FsmVariables.GlobalVariables.GetFsmVector3("ThrowTarget").Value);
         Assert.False(hero.IsThrowMode || Level.RayObject.activeSelf);
 
         hero.BeginThrow();

@@ -192,6 +192,12 @@ public class LightningTests : EngineTest
         spark.SetActive(false);
         Engine.RunFrame(0.1f);
         Assert.False(sprite.enabled);
+
+        spark.SetActive(true); // enabled again: one glow, and the proxy follows the robot, not the old proxy
+        robot.position += new Vector3(1, 0, -2);
+        Engine.RunFrames(2, 0.1f);
+        Assert.True(Vector3.Cross(lo.Target.position - robot.position, f).magnitude < 1e-3f);
+        Assert.Single(spark.GetComponentsInChildren<Transform>(true), t => t.name == "HitGlow(Clone)");
     }
 
     [Theory]

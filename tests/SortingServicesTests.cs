@@ -107,10 +107,10 @@ public class SortingServicesTests : EngineTest
         Engine.RunFrame(0.02f);
         Assert.Equal(52, copy._renderer.sortingOrder);
 
-        var ts = new List<Transform> { new GameObject("B").transform, new GameObject("A").transform, new GameObject("C").transform };
-        ts[0].position = new Vector3(1, 1, 0); ts[2].position = new Vector3(2, 2, 0);
+        var ts = new List<Transform> { new GameObject("B").transform, new GameObject("A").transform, new GameObject("C").transform, new GameObject("E").transform, new GameObject("D").transform };
+        ts[0].position = new Vector3(1, 1, 0); ts[2].position = new Vector3(2, 2, 0); ts[3].position = new Vector3(3, -1, 0); ts[4].position = new Vector3(2, 3, 0);
         ts.Sort(new TransformComparer());
-        Assert.Equal("ABC", string.Concat(ts.Select(t => t.name)));
+        Assert.Equal("ABCDE", string.Concat(ts.Select(t => t.name)));
     }
 
     [Theory]

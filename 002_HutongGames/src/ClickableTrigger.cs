@@ -22,7 +22,8 @@ public class ClickableTrigger : MonoBehaviour, IClickable
 		void Start ()
 		{
 			// Try to find action object in parent's children, then in self's children
-			this.actionObj = this.transform.parent.Find("Action");
+			if (this.transform.parent != null)
+				this.actionObj = this.transform.parent.Find("Action");
 
 			if(this.actionObj == null)
 			{

@@ -271,6 +271,9 @@ public class GameInput : MonoBehaviour
 		PointerDrag = null; 
 		RotateGesture = null; 
 		ZoomGesture = null;
+        KeyPressed = null;
+        ButtonDown = null;
+        ButtonUp = null;
         frameCount = 0;
     }
 

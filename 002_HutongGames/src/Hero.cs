@@ -266,8 +266,8 @@ public class Hero : MonoBehaviour
         animator.SetBool(throwParamHash, false);
         animator.SetBool(throwStartParamHash, false);
 
-        // Uses the hero's own position as the target value; the bomb was also placed at the hero.
-        FsmVariables.GlobalVariables.GetFsmVector3("ThrowTarget").Value = transform.position;
+        // Publishes the aimed point: the end of the throw ray as AcceptThrow last traced it.
+        FsmVariables.GlobalVariables.GetFsmVector3("ThrowTarget").Value = ray.EndThrowTarget;
 
         IsThrowing = false;
         IsThrowMode = false;

@@ -156,9 +156,12 @@ public class MouseDragInput : PlayerInputModule
         if (!isAiming)
             return;
 
-        // A short drag from the hero leaves isAiming set and is not treated as a throw.
+        // A short drag from the hero is not treated as a throw; it ends the aiming.
         if (dragAmount < DragThreshold)
+        {
+            isAiming = false;
             return;
+        }
 
         if (Hero.IsThrowing)
             return;

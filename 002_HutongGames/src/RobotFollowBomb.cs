@@ -292,7 +292,7 @@ public class RobotFollowBomb : MonoBehaviour, IOnTeleportedListener
         wasBombVisible = false;
         robot.StopMovement();
         robot.FollowHero = true;
-        robot.Ai.canSearchPath = true;
+        robot.Ai.canSearchPath = false;
 
     }
 }

@@ -44,6 +44,17 @@ public class ShowLightningTargetOnCoilPlane : MonoBehaviour
 		SetTargetPosition();
 	}
 
+	private void OnDisable()
+	{
+		// Gives the lightning its own target back and drops the proxy and glow; OnEnable makes new ones.
+		lightning.Target = baseTarget;
+		Destroy( target.gameObject );
+		if( glowTransform != null )
+		{
+			Destroy( glowTransform.gameObject );
+		}
+	}
+
 	private void LateUpdate()
 	{
 		SetTargetPosition();	

@@ -136,9 +136,13 @@ public class TouchDragInput : PlayerInputModule
 
 	private void GameInput_PointerUp(Vector2 pointerPosition, int pointerID)
     {
-        // Presses that never dragged past the threshold are left to the tap handler.
+        // Presses that never dragged past the threshold are left to the tap handler and end the
+        // aiming.
         if (Hero.IsThrowing || dragAmount < DragThreshold)
+        {
+            isAiming = false;
             return;
+        }
 
         isAiming = false;
 

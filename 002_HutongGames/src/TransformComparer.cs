@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Orders transforms by screen position. Pairs where one axis is larger and the other smaller
-/// compare as -1 both ways, so this is not a consistent ordering.
+/// Orders transforms by screen position: by screen x, and by screen y where x is equal.
 /// </summary>
 public class TransformComparer : IComparer<Transform>
 {
@@ -16,11 +15,11 @@ public class TransformComparer : IComparer<Transform>
         {
             return 0;
         }
-        else if (one.x < two.x || one.y < two.y)
+        else if (one.x < two.x || (one.x == two.x && one.y < two.y))
         {
             return -1;
         }
-        else if (one.x > two.x && one.y > two.y)
+        else if (one.x > two.x || one.y > two.y)
         {
             return 1;
         }

@@ -270,6 +270,7 @@ namespace Assets.Scripts
                     Bomb1.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -319,6 +320,7 @@ namespace Assets.Scripts
                     Bomb2.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -368,6 +370,7 @@ namespace Assets.Scripts
                     Bomb3.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -417,6 +420,7 @@ namespace Assets.Scripts
                     Bomb4.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -466,6 +470,7 @@ namespace Assets.Scripts
                     Bomb5.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -515,6 +520,7 @@ namespace Assets.Scripts
                     Bomb6.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -564,6 +570,7 @@ namespace Assets.Scripts
                     Bomb7.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
@@ -614,6 +621,7 @@ namespace Assets.Scripts
                     Bomb8.SetActive(false);
                     _seeandgo = false;
                     SeeBomb = 0;
+                    _Destination = false;
                 }
                   
                     
