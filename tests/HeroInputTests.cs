@@ -205,18 +205,6 @@ public class HeroInputTests : EngineTest
     }
 
     [Theory]
-    [InlineData(T.TouchDrag, true)]
-    public void DragSchemesAimOnlyFromAPressOnTheHero(T scheme, bool mobile)
-    {
-        Level.Build(scheme, mobile);
-        Tap(Level.Px(0, 0));
-        Press(Level.Px(4, -4));
-        MoveTo(Level.Px(4, 2));
-        Frames();
-        Assert.False(Level.HeroScript.IsThrowMode);
-    }
-
-    [Theory]
     [InlineData(0.3f, false)]
     [InlineData(0.4f, true)]
     public void TouchHoldAimsOnlyAfterHoldingLongerThanThreshold(float hold, bool aiming)

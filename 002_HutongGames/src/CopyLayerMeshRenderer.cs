@@ -14,7 +14,7 @@ public class CopyLayerMeshRenderer : MonoBehaviour
 	// Use this for initialization
 	void Start()
 	{
-		_renderer = GetComponent<Renderer>();
+		if (_renderer == null) _renderer = GetComponent<Renderer>();
 		this._renderer.sortingLayerName = this.rendererToCopyFrom.sortingLayerName;		
 	}
 

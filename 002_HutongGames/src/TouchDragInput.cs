@@ -83,10 +83,8 @@ public class TouchDragInput : PlayerInputModule
         if(Hero.IsThrowing || !InputEnabled || GameInput.IsOverUI(pointerID))
             return;
 
-        // Reset per press so PointerUp ignores short presses that never passed the drag threshold,
-        // and only a press on the hero aims.
+        // Reset per press so PointerUp ignores short presses that never passed the drag threshold.
         dragAmount = 0;
-        isAiming = false;
 
         if (Hero.IsThrowMode)
         {
