@@ -136,15 +136,11 @@ public class TouchDragInput : PlayerInputModule
 
 	private void GameInput_PointerUp(Vector2 pointerPosition, int pointerID)
     {
-        // Presses that never dragged past the threshold are left to the tap handler and end the
-        // aiming.
-        if (Hero.IsThrowing || dragAmount < DragThreshold)
-        {
-            isAiming = false;
-            return;
-        }
-
+        // Every release ends the aiming; presses that never dragged past the threshold are left to
+        // the tap handler.
         isAiming = false;
+        if (Hero.IsThrowing || dragAmount < DragThreshold)
+            return;
 
         //Update target and throw
         Hero.UpdateThrowTarget(CalculateThrowTarget(pointerPosition));
