@@ -57,10 +57,9 @@ namespace Lightning.Strike
 
             // This strike's own direction; segment 0 still holds the previous strike until
             // RecalculateSegments.
-            Vector3 d = to - from;
-            MathUtils.FastNormalize(ref d);
-            Vector3 l = lookAt;
-            MathUtils.Cross(ref d, ref l, ref right);
+            Vector3 direction = to - from;
+            MathUtils.FastNormalize(ref direction);
+            MathUtils.Cross(ref direction, ref lookAt, ref right);
 
             CreateStrike(ref from, ref to, ref right, normalOffsetAmountFactor, smallBoltsOffsetValue);
         }
