@@ -58,10 +58,9 @@ namespace Lightning.Strike
             Vector3 right = Vector3.right;
 
             // This strike's own direction, since segment 0 still holds the previous strike here.
-            Vector3 d = to - from;
-            MathUtils.FastNormalize(ref d);
-            Vector3 l = lookAt;
-            MathUtils.Cross(ref d, ref l, ref right);
+            Vector3 direction = to - from;
+            MathUtils.FastNormalize(ref direction);
+            MathUtils.Cross(ref direction, ref lookAt, ref right);
 
             CreateStrike(ref from, ref to, ref right, normalOffsetAmountFactor);
         }
@@ -87,8 +86,7 @@ namespace Lightning.Strike
 
             for (int i = 0; i <= complexityLevel; i++)
             {
-                int count = (int)Mathf.Pow(2, i);
-                complexityLevelSegmentsCount[i] = count;
+                complexityLevelSegmentsCount[i] = (int)Mathf.Pow(2, i);
             }
         }
 
