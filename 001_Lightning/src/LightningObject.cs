@@ -293,9 +293,9 @@ namespace Lightning
             {
                 // The camera position is taken into local space because the mesh is built in local
                 // space.
-                Vector3 v = myTransform.InverseTransformPoint(mainCameraTransform.position);
-                MathUtils.FastNormalize(ref v);
-                lMesh.Update(lsStartPoint, lsEndPoint, v, NormalOffsetAmountFactor, SubGenerationMagnitude);
+                Vector3 cameraDirection = myTransform.InverseTransformPoint(mainCameraTransform.position);
+                MathUtils.FastNormalize(ref cameraDirection);
+                lMesh.Update(lsStartPoint, lsEndPoint, cameraDirection, NormalOffsetAmountFactor, SubGenerationMagnitude);
             }
             else
             {
