@@ -381,28 +381,28 @@ public class GameInput : MonoBehaviour
 
     private void UpdateAxisInput()
     {
-        Vector2 axisInput = new Vector2
+        Vector2 leftStick = new Vector2
         {
             x = Input.GetAxis("Analog_Left_H"),
             y = Input.GetAxis("Analog_Left_V")
         };
         // Clamps diagonal stick input to length 1; smaller deflections pass through unchanged.
-        if (axisInput.sqrMagnitude > 1f)
+        if (leftStick.sqrMagnitude > 1f)
         {
-            axisInput.Normalize();
+            leftStick.Normalize();
         }
-        GameInput.AxisInputOne = axisInput;
+        GameInput.AxisInputOne = leftStick;
 
-        Vector2 axisInput2 = new Vector2
+        Vector2 rightStick = new Vector2
         {
             x = Input.GetAxis("Analog_Right_H"),
             y = Input.GetAxis("Analog_Right_V")
         };
-        if (axisInput2.sqrMagnitude > 1f)
+        if (rightStick.sqrMagnitude > 1f)
         {
-            axisInput2.Normalize();
+            rightStick.Normalize();
         }
-        GameInput.AxisInputTwo = axisInput2;
+        GameInput.AxisInputTwo = rightStick;
 
         GameInput.RightTriggerInput = Input.GetAxis("Trigger_Right");
     }
@@ -650,16 +650,16 @@ public class GameInput : MonoBehaviour
         // reference angle so no jump is reported.
         if (Application.isMobilePlatform && Input.touchCount == 2)
         {
-            Touch pos1 = Input.touches[0];
-            Touch pos2 = Input.touches[1];
+            Touch touch1 = Input.touches[0];
+            Touch touch2 = Input.touches[1];
 
-            if (pos1.phase == TouchPhase.Began || pos2.phase == TouchPhase.Began)
+            if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
             {
-                previousAngle = Angle(pos1.position, pos2.position);
+                previousAngle = Angle(touch1.position, touch2.position);
             }
-            else if (pos1.phase == TouchPhase.Moved || pos2.phase == TouchPhase.Moved)
+            else if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
             {
-                float angle = Angle(pos1.position, pos2.position);
+                float angle = Angle(touch1.position, touch2.position);
                 float rotationAngleDifferece = Mathf.DeltaAngle(previousAngle, angle);
 
                 RotateGesture(rotationAngleDifferece);
@@ -678,16 +678,16 @@ public class GameInput : MonoBehaviour
         {
             if (Input.touchCount == 2)
             {
-                Touch pos1 = Input.touches[0];
-                Touch pos2 = Input.touches[1];
+                Touch touch1 = Input.touches[0];
+                Touch touch2 = Input.touches[1];
 
-                if (pos1.phase == TouchPhase.Began || pos2.phase == TouchPhase.Began)
+                if (touch1.phase == TouchPhase.Began || touch2.phase == TouchPhase.Began)
                 {
-                    previousZoom = Vector2.Distance(pos1.position, pos2.position);
+                    previousZoom = Vector2.Distance(touch1.position, touch2.position);
                 }
-                else if (pos1.phase == TouchPhase.Moved || pos2.phase == TouchPhase.Moved)
+                else if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
                 {
-                    float zoom = Vector2.Distance(pos1.position, pos2.position);
+                    float zoom = Vector2.Distance(touch1.position, touch2.position);
                     // A positive delta means the fingers spread apart and a negative one means
                     // they pinched together.
                     ZoomGesture(zoom - previousZoom);
@@ -721,7 +721,7 @@ public class GameInput : MonoBehaviour
             // 20 pixels at a height of 2160.
             float distanceThreshold = (clickDistanceThreshold / 1080) * Screen.height;
 
-            if (Vector3.Distance(pointerUpPosition, (Vector3)pointers[id].TouchDownPosition) < distanceThreshold)
+            if (Vector3.Distance(pointerUpPosition, pointers[id].TouchDownPosition) < distanceThreshold)
             {
                 PointerClick(pointerUpPosition, id);
             }
@@ -741,7 +741,7 @@ public class GameInput : MonoBehaviour
             float downtime = Time.unscaledTime - touchDownTime;
             // A tap must both stay within the scaled distance and be released in under
             // tapTimeThreshold seconds.
-            if (Vector3.Distance(pointerUpPosition, (Vector3)pointers[id].TouchDownPosition ) < distanceThreshold && downtime < tapTimeThreshold)
+            if (Vector3.Distance(pointerUpPosition, pointers[id].TouchDownPosition ) < distanceThreshold && downtime < tapTimeThreshold)
             {
                 PointerTap(pointerUpPosition, id);
             }
