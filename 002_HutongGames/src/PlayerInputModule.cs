@@ -67,7 +67,7 @@ public abstract class PlayerInputModule
         var count = Physics.OverlapSphereNonAlloc(Hero.transform.position, TriggerDetectionRadius, overlappingTriggers, triggerLayerMask);
 
         ClickableTrigger nearestTrigger = null;
-        float nearestTriggerDistance = float.MaxValue;
+        float nearestTriggerSqrDistance = float.MaxValue;
 
         for (int i = 0; i < count; i++)
         {
@@ -76,11 +76,11 @@ public abstract class PlayerInputModule
             // Triggers without an action are skipped even if nearer.
             if (trigger && trigger.HasAction())
             {
-                var distance = (Hero.transform.position - trigger.transform.position).sqrMagnitude;
-                if (distance < nearestTriggerDistance)
+                var sqrDistance = (Hero.transform.position - trigger.transform.position).sqrMagnitude;
+                if (sqrDistance < nearestTriggerSqrDistance)
                 {
                     nearestTrigger = trigger;
-                    nearestTriggerDistance = distance;
+                    nearestTriggerSqrDistance = sqrDistance;
                 }
             }
         }
@@ -114,13 +114,13 @@ public abstract class PlayerInputModule
 
         if (hitObject)
         {
-            var component = info.transform.GetComponent<IClickable>();
-            if (component != null)
+            var clickable = info.transform.GetComponent<IClickable>();
+            if (clickable != null)
             {
-                var tr = component as ClickableTrigger;
-                if (tr != null && tr.HasAction())
+                var clickableTrigger = clickable as ClickableTrigger;
+                if (clickableTrigger != null && clickableTrigger.HasAction())
                 {
-                    trigger = component as ClickableTrigger;
+                    trigger = clickableTrigger;
                     return true;
                 }
             }
