@@ -96,9 +96,9 @@ public class PlayerInput : MonoBehaviour
             FsmInt first = PlayMakerGlobals.Instance.Variables.GetFsmInt("First");
             // A global PlayMaker int "First" of 0 selects the right-side base input, any other
             // value the left side.
-            bool isLeftBase = first.Value == 0;
+            bool useRightBase = first.Value == 0;
 
-            return isLeftBase ? GetRightBaseInput() : GetLeftBaseInput();
+            return useRightBase ? GetRightBaseInput() : GetLeftBaseInput();
         }
 
         // Mobile platfom, default is always touch hold
