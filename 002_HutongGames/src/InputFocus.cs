@@ -71,13 +71,13 @@ public class InputFocus : MonoBehaviour
             InputFocus topOfStack = Stack[Stack.Count - 1];
 
             // Falls back from the saved selection to the menu's target, then to no selection.
-            GameObject previousSelectable = topOfStack.previousSelectable != null ? topOfStack.previousSelectable : topOfStack.TargetSelectable != null ? topOfStack.TargetSelectable.gameObject : null;
+            GameObject selectionToRestore = topOfStack.previousSelectable != null ? topOfStack.previousSelectable : topOfStack.TargetSelectable != null ? topOfStack.TargetSelectable.gameObject : null;
 
             topOfStack.SetBackButtonFunctionality();
 
             if (PlayerInput.ControlType == PlayerInput.EControlType.Joystick && EventSystem.current != null)
             {   
-                EventSystem.current.SetSelectedGameObject(previousSelectable);
+                EventSystem.current.SetSelectedGameObject(selectionToRestore);
             }
         }
         else if(EventSystem.current != null)
