@@ -95,14 +95,14 @@ public class RobotFollowBomb : MonoBehaviour, IOnTeleportedListener
 
     private void Update()
     {
-        var prevBomb = activeBomb != null;
+        var hadActiveBomb = activeBomb != null;
 
         FindNearestActiveBomb();
         GoToActiveBomb();
 
         // Returns the robot to following the hero once it forgets the bomb, unless it was
         // destroyed.
-        if (prevBomb && activeBomb == null && !robot.IsRobotDestroyed())
+        if (hadActiveBomb && activeBomb == null && !robot.IsRobotDestroyed())
         {
             ResetRobot();
         }
@@ -239,7 +239,7 @@ public class RobotFollowBomb : MonoBehaviour, IOnTeleportedListener
             var obstacle = gameObject.AddComponent<DynamicGridObstacle>();
             gameObject.layer = LayerMask.NameToLayer("Ground");
             var capsule = GetComponent<CapsuleCollider>();
-            var prevSize = capsule.height;
+            var prevHeight = capsule.height;
             capsule.height = 10;
 
             // The shock ends when the bomb is no longer down or its object has been deactivated.
@@ -250,7 +250,7 @@ public class RobotFollowBomb : MonoBehaviour, IOnTeleportedListener
             gameObject.layer = LayerMask.NameToLayer("Units");
             // Restores layer and height exactly as they were, and removes the obstacle added
             // above.
-            capsule.height = prevSize;
+            capsule.height = prevHeight;
         }
         else
         {
