@@ -37,23 +37,23 @@ public class Teleport3Enemies : MonoBehaviour {
                 ai.Teleport( Target.transform.position );
 
                 // Move the last position of the player.
-                var playmaker = ai.GetComponents<PlayMakerFSM>().Where( x => x.FsmName == "FollowHero" ).FirstOrDefault();
-                if( playmaker != null )
+                var followHeroFsm = ai.GetComponents<PlayMakerFSM>().Where( x => x.FsmName == "FollowHero" ).FirstOrDefault();
+                if( followHeroFsm != null )
                 {
                     // The AI's new position overwrites any LastHeroPosition value left from before
                     // the jump.
-                    var hero = playmaker.FsmVariables.FindFsmVector3( "LastHeroPosition" );
-                    if( hero != null )
-                        hero.Value = ai.transform.position;
+                    var lastHeroPosition = followHeroFsm.FsmVariables.FindFsmVector3( "LastHeroPosition" );
+                    if( lastHeroPosition != null )
+                        lastHeroPosition.Value = ai.transform.position;
                 }
             }
         }
 
         // Runs for every collider that enters, including ones that are neither player nor AI.
-        var teleports = other.GetComponentsInChildren<IOnTeleportedListener>();
-        foreach( var teleport in teleports )
+        var listeners = other.GetComponentsInChildren<IOnTeleportedListener>();
+        foreach( var listener in listeners )
         {
-            teleport.OnTeleported();
+            listener.OnTeleported();
         }
     }
 }
