@@ -63,13 +63,13 @@ public class Bag : MonoBehaviour
         {
             // Each sound gets its own short-lived object, so overlapping open and close sounds do
             // not cut each other off.
-            AudioSource openBagClip = new GameObject("OpenBagClip").AddComponent<AudioSource>();
-            openBagClip.outputAudioMixerGroup = SoundSettings.Instance.SfxMixer;
-            openBagClip.clip = clip;
+            AudioSource soundSource = new GameObject("OpenBagClip").AddComponent<AudioSource>();
+            soundSource.outputAudioMixerGroup = SoundSettings.Instance.SfxMixer;
+            soundSource.clip = clip;
             // Destroy is scheduled for the clip's length, so the object goes away once playback
             // ends.
-            Destroy(openBagClip.gameObject, clip.length);
-            openBagClip.Play();
+            Destroy(soundSource.gameObject, clip.length);
+            soundSource.Play();
         }
     }
 }
