@@ -24,12 +24,12 @@ public class Calculate : MonoBehaviour
         // values are never written here.
         Throw.x = Hero.x- (HitPoint.x-Hero.x);
         Throw.z = Hero.z- (HitPoint.z-Hero.z);
-        var valueVector3 = FsmVariables.GlobalVariables.FindFsmVector3("ThrowTarget");
-        valueVector3.Value = Throw;
+        var throwTargetVariable = FsmVariables.GlobalVariables.FindFsmVector3("ThrowTarget");
+        throwTargetVariable.Value = Throw;
         RayCast.x = Throw.x - Hero.x;
         RayCast.z = Throw.z - Hero.z;
-        var valueVector3_2 = FsmVariables.GlobalVariables.FindFsmVector3("Raycast");
-        valueVector3_2.Value = RayCast;
+        var raycastVariable = FsmVariables.GlobalVariables.FindFsmVector3("Raycast");
+        raycastVariable.Value = RayCast;
         
   
     }
