@@ -16,10 +16,10 @@ public class CompareDistance : FsmStateAction
     public FsmBool everyFrame;
     public override void OnEnter()
     {
-        float num = Vector3.Distance(this.pointA.Value, this.pointB.Value);
+        float distance = Vector3.Distance(this.pointA.Value, this.pointB.Value);
         // Below the threshold sends lower, an exact float match sends equal, and anything else
         // sends greater. For example, a distance of 19.9 against 20 sends lower.
-        if (num < this.compareTo.Value)
+        if (distance < this.compareTo.Value)
         {
             // An unset event sends nothing for that outcome.
             if (this.lower != null)
@@ -27,7 +27,7 @@ public class CompareDistance : FsmStateAction
                 base.Fsm.Event(this.lower);
             }
         }
-        else if (num == this.compareTo.Value)
+        else if (distance == this.compareTo.Value)
         {
             if (this.equal != null)
             {
@@ -50,15 +50,15 @@ public class CompareDistance : FsmStateAction
         if (this.everyFrame.Value)
         {
             // Mirrors the comparison in OnEnter, so change both together.
-            float num = Vector3.Distance(this.pointA.Value, this.pointB.Value);
-            if (num < this.compareTo.Value)
+            float distance = Vector3.Distance(this.pointA.Value, this.pointB.Value);
+            if (distance < this.compareTo.Value)
             {
                 if (this.lower != null)
                 {
                     base.Fsm.Event(this.lower);
                 }
             }
-            else if (num == this.compareTo.Value)
+            else if (distance == this.compareTo.Value)
             {
                 if (this.equal != null)
                 {
