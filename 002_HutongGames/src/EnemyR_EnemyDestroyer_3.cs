@@ -70,9 +70,9 @@ public class EnemyR_EnemyDestroyer_3 : MonoBehaviour
     void EnemyDying(GameObject enemy)
     {
         // PlayMaker global int shared with the FSMs.
-        int i = FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled").Value;
-        i++;
-        FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled").Value = i;
+        int enemiesKilled = FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled").Value;
+        enemiesKilled++;
+        FsmVariables.GlobalVariables.GetFsmInt("EnemiesKilled").Value = enemiesKilled;
 
         enemy.SetActive(false);
 
