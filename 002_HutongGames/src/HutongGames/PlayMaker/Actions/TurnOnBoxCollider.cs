@@ -37,10 +37,10 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			var go = Fsm.GetOwnerDefaultTarget(target);
 			// Works on the first Collider found, of any shape.
-			var boxCollider = go.GetComponent<UnityEngine.Collider>();
+			var targetCollider = go.GetComponent<UnityEngine.Collider>();
 
-			boxCollider.enabled = enabledValue.Value;
-			boxCollider.isTrigger = triggerValue.Value;
+			targetCollider.enabled = enabledValue.Value;
+			targetCollider.isTrigger = triggerValue.Value;
 		}
 	}
 }
