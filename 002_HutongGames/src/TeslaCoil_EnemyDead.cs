@@ -31,7 +31,7 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 			AudioSource audio = Enemy.GetComponent<AudioSource>();
 			audio.Stop();
 
-			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
+			GameObject shock = Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 			_SparkRobot1.SetActive (true);
 			StartCoroutine(Wait3s (Enemy));
@@ -47,7 +47,7 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 			AudioSource audio = Enemy.GetComponent<AudioSource>();
 			audio.Stop();
 
-			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
+			GameObject shock = Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 			_SparkRobot1.SetActive (true);
 			StartCoroutine(Wait3s (Enemy));
@@ -59,14 +59,14 @@ public class TeslaCoil_EnemyDead : MonoBehaviour
 		if (!enemy.activeSelf)
 			return;
 
-        GameObject shock = (GameObject)enemy.transform.Find( "ShockDead" ).gameObject;
+        GameObject shock = enemy.transform.Find( "ShockDead" ).gameObject;
 		shock.SetActive (false);
 		_SparkRobot1.SetActive (false);
 
 		// The kill count lives in the PlayMaker global "EnemiesKilled".
-		int enemiesKilled = (int)FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value;
+		int enemiesKilled = FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value;
 		enemiesKilled++;
-		FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value = (int)enemiesKilled;
+		FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value = enemiesKilled;
 
 	    _FX.SetActive(false);
 	    _Sphere.SetActive(false);

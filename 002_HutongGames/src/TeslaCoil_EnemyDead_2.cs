@@ -37,8 +37,8 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 			playmaker.enabled = false;
 			Enemy.SendMessage ("Stop");
 			// "Enemy" objects keep FBotmesh directly under FightBot1.
-			GameObject fightbot = (GameObject)Enemy.transform.Find ("FightBot1").gameObject;
-			_MeshRenderer = (GameObject)fightbot.transform.Find ("FBotmesh").gameObject;
+			GameObject fightbot = Enemy.transform.Find ("FightBot1").gameObject;
+			_MeshRenderer = fightbot.transform.Find ("FBotmesh").gameObject;
 			Renderer mesh = _MeshRenderer.GetComponent<Renderer>();
 			// _mat needs at least two entries; index 1 is applied to the shared material slot.
 			mesh.sharedMaterial = _mat[1];
@@ -49,7 +49,7 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 			AudioSource audio = Enemy.GetComponent<AudioSource>();
 			audio.Stop();
 
-			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
+			GameObject shock = Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 
 			// Any enemy other than _Enemy1 lights _SparkRobot2. EnemyDying uses the same test to
@@ -62,7 +62,7 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 
 			// "Dead" is detached to the scene root before activation, so it stays visible after
 			// Enemy is disabled.
-			GameObject RobotDead = (GameObject)Enemy.transform.Find ("Dead").gameObject;
+			GameObject RobotDead = Enemy.transform.Find ("Dead").gameObject;
 			Debug.Log (RobotDead);
 			RobotDead.transform.parent = null;
 			RobotDead.SetActive (true);
@@ -77,10 +77,10 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 			(Enemy.GetComponent ("Follow") as MonoBehaviour).enabled = false;
 			Enemy.SendMessage ("Stop");
 
-			GameObject FightBot1 = (GameObject)Enemy.transform.Find ("FightBot1").gameObject;
+			GameObject FightBot1 = Enemy.transform.Find ("FightBot1").gameObject;
 			// "EnemyS" objects keep FBotmesh one level deeper, under rc12.
-			GameObject rc1 = (GameObject)FightBot1.transform.Find ("rc12").gameObject;
-			_MeshRenderer = (GameObject)rc1.transform.Find ("FBotmesh").gameObject;
+			GameObject rc1 = FightBot1.transform.Find ("rc12").gameObject;
+			_MeshRenderer = rc1.transform.Find ("FBotmesh").gameObject;
 			Renderer mesh = _MeshRenderer.GetComponent<Renderer>();
 			mesh.sharedMaterial = _mat[1];
 			_AnimatorComponent = FightBot1.GetComponent<Animator>();
@@ -89,7 +89,7 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 			AudioSource audio = Enemy.GetComponent<AudioSource>();
 			audio.Stop();
 
-			GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
+			GameObject shock = Enemy.transform.Find ("ShockDead").gameObject;
 			shock.SetActive (true);
 			if (Enemy == _Enemy1) {
 				_SparkRobot1.SetActive (true);
@@ -97,7 +97,7 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 				_SparkRobot2.SetActive (true);
 			}
 
-			GameObject RobotDead = (GameObject)Enemy.transform.Find ("Dead").gameObject;
+			GameObject RobotDead = Enemy.transform.Find ("Dead").gameObject;
 			Debug.Log (RobotDead);
 			RobotDead.transform.parent = null;
 			RobotDead.SetActive (true);
@@ -106,7 +106,7 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 	}
 
 	void EnemyDying(){
-		GameObject shock = (GameObject)Enemy.transform.Find ("ShockDead").gameObject;
+		GameObject shock = Enemy.transform.Find ("ShockDead").gameObject;
 		shock.SetActive (false);
 		if (Enemy == _Enemy1) {
 			_SparkRobot1.SetActive (false);
@@ -114,9 +114,9 @@ public class TeslaCoil_EnemyDead_2 : MonoBehaviour
 			_SparkRobot2.SetActive (false);
 		}
 
-		int enemiesKilled = (int)FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value;
+		int enemiesKilled = FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value;
 		enemiesKilled++;
-		FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value = (int)enemiesKilled;
+		FsmVariables.GlobalVariables.GetFsmInt ("EnemiesKilled").Value = enemiesKilled;
 
 		_FX.SetActive(false);
 		_Sphere.SetActive(false);
