@@ -18,11 +18,11 @@ public class ButtonHighlightSound : MonoBehaviour, IPointerEnterHandler
     // because that could break someone's changes to those systems. Instead, we simply detect
     // if we're selected or not.
     private bool wasSelected;
-    private Button b;
+    private Button button;
 
     void Awake()
     {
-        b = GetComponent<Button>();
+        button = GetComponent<Button>();
     }
 
     /// <summary>
@@ -58,7 +58,7 @@ public class ButtonHighlightSound : MonoBehaviour, IPointerEnterHandler
     {
         // Non-interactable or disabled buttons stay silent, and nothing plays before SoundSettings
         // exists.
-        if (SoundSettings.Instance != null && b.interactable && b.enabled)
+        if (SoundSettings.Instance != null && button.interactable && button.enabled)
         {
             // Each play gets its own temporary object so overlapping hovers don't cut each other
             // off.
