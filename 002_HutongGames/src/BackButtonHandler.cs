@@ -13,11 +13,11 @@ public class BackButtonHandler : MonoBehaviour
         {
             if (instance == null)
             {
-                GameObject obj = new GameObject("BackButtonHandler");
-                obj.hideFlags = HideFlags.HideInHierarchy;
+                GameObject handlerObject = new GameObject("BackButtonHandler");
+                handlerObject.hideFlags = HideFlags.HideInHierarchy;
                 // Awake runs inside AddComponent while instance is still null, so this object
                 // registers itself and survives scene loads.
-                instance = obj.AddComponent<BackButtonHandler>();
+                instance = handlerObject.AddComponent<BackButtonHandler>();
             }
             return instance;
         }
