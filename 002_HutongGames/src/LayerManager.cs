@@ -39,15 +39,15 @@ public class LayerManager : MonoBehaviour
         {
             // When a tracked object is destroyed its entries are dropped from both lists and
             // dictionaries, so Update never touches a dead key.
-            OnDestroyEvent go = tester.gameObject.AddComponent<OnDestroyEvent>();
-            go.onFocus.AddListener(DestroyedGameObject);
+            OnDestroyEvent destroyEvent = tester.gameObject.AddComponent<OnDestroyEvent>();
+            destroyEvent.onFocus.AddListener(DestroyedGameObject);
             renderersStatic.Add(tester, tester.GetComponentsInChildren<Renderer>());
         }
 
         foreach (LayerTester movingTester in layerObjectsMoving)
         {
-            OnDestroyEvent go = movingTester.gameObject.AddComponent<OnDestroyEvent>();
-            go.onFocus.AddListener(DestroyedGameObject);
+            OnDestroyEvent destroyEvent = movingTester.gameObject.AddComponent<OnDestroyEvent>();
+            destroyEvent.onFocus.AddListener(DestroyedGameObject);
             renderers.Add(movingTester, movingTester.GetComponentsInChildren<Renderer>());
             foreach (var item in renderers[movingTester])
             {
@@ -74,16 +74,16 @@ public class LayerManager : MonoBehaviour
     /// Adding the same tester twice throws from Dictionary.Add. Here the renderers also include
     /// inactive children, which Start does not.
     /// </summary>
-    public void AddMovingObject(LayerTester obj)
+    public void AddMovingObject(LayerTester tester)
     {
-        layerObjectsMoving.Add(obj);
-        renderers.Add(obj, obj.GetComponentsInChildren<Renderer>(true));
-        foreach (var item in renderers[obj])
+        layerObjectsMoving.Add(tester);
+        renderers.Add(tester, tester.GetComponentsInChildren<Renderer>(true));
+        foreach (var item in renderers[tester])
         {
             item.sortingLayerName = "Units";
         }
-        OnDestroyEvent go = obj.gameObject.AddComponent<OnDestroyEvent>();
-        go.onFocus.AddListener(DestroyedGameObject);
+        OnDestroyEvent destroyEvent = tester.gameObject.AddComponent<OnDestroyEvent>();
+        destroyEvent.onFocus.AddListener(DestroyedGameObject);
     }
 
     private void Update()
@@ -180,27 +180,27 @@ public class LayerManager : MonoBehaviour
             Vector3 p1s = Camera.main.WorldToScreenPoint(first.transform.position + first.secondPoint);
             Vector3 p2 = Camera.main.WorldToScreenPoint(second.transform.position + second.firstPoint);
 
-            int temp = 0;
+            int result = 0;
             if (IsBetweenPointsHorizontal(second, first))
             {
                 // Negated because the result is from the line's side, and the helper reports
                 // whether the point is above.
-                temp = -CheckPointAboveLine(p1f, p1s, p2);
+                result = -CheckPointAboveLine(p1f, p1s, p2);
             }
             else if (p1f.y < p2.y)
             {
-                temp = -1;
+                result = -1;
             }
             else if (p1f.y > p2.y)
             {
-                temp = 1;
+                result = 1;
             }
             else
             {
-                temp = 0;
+                result = 0;
             }
 
-            return temp;
+            return result;
         }
         
 
@@ -210,25 +210,25 @@ public class LayerManager : MonoBehaviour
             Vector3 p2f = Camera.main.WorldToScreenPoint(second.transform.position + second.firstPoint);
             Vector3 p2s = Camera.main.WorldToScreenPoint(second.transform.position + second.secondPoint);
 
-            int temp = 0;
+            int result = 0;
             if (IsBetweenPointsHorizontal(first, second))
             {
-                temp = CheckPointAboveLine(p2f, p2s, p1);
+                result = CheckPointAboveLine(p2f, p2s, p1);
             }
             else if (p2f.y < p1.y)
             {
-                temp = 1;
+                result = 1;
             }
             else if (p2f.y > p1.y)
             {
-                temp = -1;
+                result = -1;
             }
             else
             {
-                temp = 0;
+                result = 0;
             }
 
-            return temp;
+            return result;
         }
 
         // Two lines: -1 whenever either coordinate of first is smaller, so the result depends on
