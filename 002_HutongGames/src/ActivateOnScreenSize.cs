@@ -18,8 +18,8 @@ public class ActivateOnScreenSize : MonoBehaviour {
     private void OnEnable() {
         // Screen.dpi is 0 when unknown. Dividing by it gives infinity or NaN, not a value at or
         // below 0, so the fallback below may not catch it.
-        float screenWidth = (float)Screen.width / Screen.dpi;
-        float screenHeight = (float)Screen.height / Screen.dpi;
+        float screenWidth = Screen.width / Screen.dpi;
+        float screenHeight = Screen.height / Screen.dpi;
         float screenDiameter = Mathf.Sqrt(screenWidth * screenWidth + screenHeight * screenHeight);
 
         // Devices reporting no size are treated as big screens.

@@ -140,8 +140,8 @@ namespace MP.Utils {
                 style.fontSize = fontSize;
 
                 var size = style.CalcSize(new GUIContent(text));
-                float width = (float)size.x;
-                float height = (float)size.y;
+                float width = size.x;
+                float height = size.y;
 
                 float maxWidth = 0f;
                 if(Screen.width > Screen.height) {
