@@ -39,13 +39,13 @@ public class SettingsMenu : MonoBehaviour
 
         // Stored dB is turned back to 0..1, scaled to the slider range and rounded. For example,
         // -4.4 dB with maxValue 10 gives 0.6*10 = 6.
-        MusicSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( musicVolume ) * MusicSlider.maxValue );
-		SfxSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * SfxSlider.maxValue );
-		QualitySlider.value = (float)quality;
+        MusicSlider.value = Mathf.RoundToInt( GetNormalizedVolume( musicVolume ) * MusicSlider.maxValue );
+		SfxSlider.value = Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * SfxSlider.maxValue );
+		QualitySlider.value = quality;
         // Input slider 0 means the left base layout. The joystick slider is reversed: 1 means the
         // left joystick layout.
-        InputSlider.value = (float)( playerInputType == (int)PlayerInput.GetLeftBaseInput() ? 0 : 1 );
-        JoystickInputSlider.value = (float)( joystickInputType == (int)PlayerInput.GetLeftJoystickInput() ? 1 : 0 );
+        InputSlider.value = playerInputType == (int)PlayerInput.GetLeftBaseInput() ? 0 : 1;
+        JoystickInputSlider.value = joystickInputType == (int)PlayerInput.GetLeftJoystickInput() ? 1 : 0;
 
         // Listeners are added after the initial values are set, so loading does not save or play
         // the slider sound.
