@@ -94,15 +94,15 @@ public class SettingsMenu : MonoBehaviour
     private void JoystickSlider_ValueChanged(float v)
     {
         int vi = Mathf.RoundToInt(v);
-        int val = v == 1 ? (int)PlayerInput.GetLeftJoystickInput() : (int)PlayerInput.GetRightJoystickInput();
-        PlayerPrefs.SetInt("JOYSTICK_INPUT_TYPE", val);
+        int joystickInputType = v == 1 ? (int)PlayerInput.GetLeftJoystickInput() : (int)PlayerInput.GetRightJoystickInput();
+        PlayerPrefs.SetInt("JOYSTICK_INPUT_TYPE", joystickInputType);
     }
 
     private void InputSlider_ValueChanged(float v)
     {
         int vi = Mathf.RoundToInt(v);
-        int val = v == 0 ? (int)PlayerInput.GetLeftBaseInput() : (int)PlayerInput.GetRightBaseInput();
-        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", val);
+        int playerInputType = v == 0 ? (int)PlayerInput.GetLeftBaseInput() : (int)PlayerInput.GetRightBaseInput();
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", playerInputType);
     }
 
     private void SfxSlider_ValueChanged(float v)
