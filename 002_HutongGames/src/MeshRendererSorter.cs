@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class MeshRendererSorter : MonoBehaviour
 {
-	MeshRenderer Mesh;
+	MeshRenderer meshRenderer;
 
 	// Use this for initialization
 	void Start ()
 	{
-		Mesh = GetComponent<MeshRenderer> ();
+		meshRenderer = GetComponent<MeshRenderer> ();
 		// Moves the mesh onto the "TeslaCoil" sorting layer.
-		Mesh.sortingLayerName = "TeslaCoil";
+		meshRenderer.sortingLayerName = "TeslaCoil";
 	}
 }
