@@ -10,18 +10,18 @@ public class SpriteMeshColliderGenerator : MonoBehaviour
 	private void RegenerateMesh()
 	{
 		MeshCollider col = GetComponent<MeshCollider>();
-		Sprite srpite = GetComponent<SpriteRenderer>().sprite;
+		Sprite sprite = GetComponent<SpriteRenderer>().sprite;
 
 		// With no sprite, the collider mesh is cleared.
-		if( srpite == null )
+		if( sprite == null )
 		{
 			col.sharedMesh = null;
 			return;
 		}
 
-		Mesh mesh = SpriteToMesh( srpite );
+		Mesh mesh = SpriteToMesh( sprite );
 		Mesh extruded = new Mesh();
-		extruded.name = srpite.name + "-Mesh";
+		extruded.name = sprite.name + "-Mesh";
 
 		Matrix4x4 posTrsMatrix = Matrix4x4.TRS( Vector3.zero, Quaternion.identity, Vector3.one );
 		Matrix4x4 negTrsMatrix = Matrix4x4.TRS( Vector3.forward, Quaternion.identity, Vector3.one );
