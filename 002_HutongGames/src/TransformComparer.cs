@@ -9,17 +9,17 @@ public class TransformComparer : IComparer<Transform>
 
     public int Compare(Transform x, Transform y)
     {
-        Vector3 one = Camera.main.WorldToScreenPoint(x.position);
-        Vector3 two = Camera.main.WorldToScreenPoint(y.position);
-        if (one.x == two.x && one.y == two.y)
+        Vector3 xScreenPos = Camera.main.WorldToScreenPoint(x.position);
+        Vector3 yScreenPos = Camera.main.WorldToScreenPoint(y.position);
+        if (xScreenPos.x == yScreenPos.x && xScreenPos.y == yScreenPos.y)
         {
             return 0;
         }
-        else if (one.x < two.x || (one.x == two.x && one.y < two.y))
+        else if (xScreenPos.x < yScreenPos.x || (xScreenPos.x == yScreenPos.x && xScreenPos.y < yScreenPos.y))
         {
             return -1;
         }
-        else if (one.x > two.x || one.y > two.y)
+        else if (xScreenPos.x > yScreenPos.x || xScreenPos.y > yScreenPos.y)
         {
             return 1;
         }
