@@ -6,7 +6,7 @@ public class WideScreenFrame : MonoBehaviour
 
     private void Start()
     {
-        float currentRatio = (float)Screen.width / (float)Screen.height;
+        float currentRatio = (float)Screen.width / Screen.height;
         // Above the ratio (a screen wider than 16:9) the frame stays and survives scene loads.
         if (currentRatio > DisplayWhenAboveRatio)
         {
