@@ -39,13 +39,13 @@ public class SettingsMenu : MonoBehaviour
 
         // Stored dB is turned back to 0..1, scaled to the slider range and rounded. For example,
         // -4.4 dB with maxValue 10 gives 0.6*10 = 6.
-        MusicSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( musicVolume ) * MusicSlider.maxValue );
-		SfxSlider.value = (float)Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * SfxSlider.maxValue );
-		QualitySlider.value = (float)quality;
+        MusicSlider.value = Mathf.RoundToInt( GetNormalizedVolume( musicVolume ) * MusicSlider.maxValue );
+		SfxSlider.value = Mathf.RoundToInt( GetNormalizedVolume( sfxVolume ) * SfxSlider.maxValue );
+		QualitySlider.value = quality;
         // Input slider 0 means the left base layout. The joystick slider is reversed: 1 means the
         // left joystick layout.
-        InputSlider.value = (float)( playerInputType == (int)PlayerInput.GetLeftBaseInput() ? 0 : 1 );
-        JoystickInputSlider.value = (float)( joystickInputType == (int)PlayerInput.GetLeftJoystickInput() ? 1 : 0 );
+        InputSlider.value = playerInputType == (int)PlayerInput.GetLeftBaseInput() ? 0 : 1;
+        JoystickInputSlider.value = joystickInputType == (int)PlayerInput.GetLeftJoystickInput() ? 1 : 0;
 
         // Listeners are added after the initial values are set, so loading does not save or play
         // the slider sound.
@@ -94,15 +94,15 @@ public class SettingsMenu : MonoBehaviour
     private void JoystickSlider_ValueChanged(float v)
     {
         int vi = Mathf.RoundToInt(v);
-        int val = v == 1 ? (int)PlayerInput.GetLeftJoystickInput() : (int)PlayerInput.GetRightJoystickInput();
-        PlayerPrefs.SetInt("JOYSTICK_INPUT_TYPE", val);
+        int joystickInputType = v == 1 ? (int)PlayerInput.GetLeftJoystickInput() : (int)PlayerInput.GetRightJoystickInput();
+        PlayerPrefs.SetInt("JOYSTICK_INPUT_TYPE", joystickInputType);
     }
 
     private void InputSlider_ValueChanged(float v)
     {
         int vi = Mathf.RoundToInt(v);
-        int val = v == 0 ? (int)PlayerInput.GetLeftBaseInput() : (int)PlayerInput.GetRightBaseInput();
-        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", val);
+        int playerInputType = v == 0 ? (int)PlayerInput.GetLeftBaseInput() : (int)PlayerInput.GetRightBaseInput();
+        PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", playerInputType);
     }
 
     private void SfxSlider_ValueChanged(float v)
