@@ -49,12 +49,12 @@ public class BunkerInput : MonoBehaviour
 					// Centres of the capsule's two end spheres, assuming an upright capsule.
 					// Example: height 2, radius 0.5, zero centre, scale 1 gives position ±0.5 on
 					// Y.
-					Vector3 vector = this.playerCollider.transform.position + this.playerCollider.transform.localScale.y * (this.playerCollider.center + Vector3.up * (this.playerCollider.height / 2f - this.playerCollider.radius));
-					Vector3 vector2 = this.playerCollider.transform.position + this.playerCollider.transform.localScale.y * (this.playerCollider.center + Vector3.up * (-this.playerCollider.height / 2f + this.playerCollider.radius));
+					Vector3 capsuleTop = this.playerCollider.transform.position + this.playerCollider.transform.localScale.y * (this.playerCollider.center + Vector3.up * (this.playerCollider.height / 2f - this.playerCollider.radius));
+					Vector3 capsuleBottom = this.playerCollider.transform.position + this.playerCollider.transform.localScale.y * (this.playerCollider.center + Vector3.up * (-this.playerCollider.height / 2f + this.playerCollider.radius));
 					// The radius is widened by 20% so near misses still count. Overlaps beyond the
 					// first 8 are dropped.
-					int num = Physics.OverlapCapsuleNonAlloc(vector, vector2, this.playerCollider.radius * this.playerCollider.transform.localScale.x * 1.2f, this.rcResult, Physics.IgnoreRaycastLayer);
-					for (int i = 0; i < num; i++)
+					int overlapCount = Physics.OverlapCapsuleNonAlloc(capsuleTop, capsuleBottom, this.playerCollider.radius * this.playerCollider.transform.localScale.x * 1.2f, this.rcResult, Physics.IgnoreRaycastLayer);
+					for (int i = 0; i < overlapCount; i++)
 					{
 						if (this.rcResult[i].transform == raycastHit.transform && raycastHit.transform.parent != null)
 						{
