@@ -91,8 +91,8 @@ public class MoveHero : MonoBehaviour
         // to live.
         if (Physics.Raycast(ray, out hit, 1000, 1 << LayerMask.NameToLayer("Ignore Raycast")))
         {
-            var onClick = hit.transform.GetComponent<IClickable>();
-            var trigger = onClick as ClickableTrigger;
+            var clickable = hit.transform.GetComponent<IClickable>();
+            var trigger = clickable as ClickableTrigger;
             if (trigger != null)
                 OnClickedOnTrigger(trigger);
         }
@@ -122,11 +122,11 @@ public class MoveHero : MonoBehaviour
     {
         if (targetTrigger != null)
         {
-            var diff = targetTrigger.ClickedTransform.position;
+            var triggerPos = targetTrigger.ClickedTransform.position;
             // Height is ignored, so only horizontal distance to the trigger is checked against 5
             // units.
-            diff.y = transform.position.y;
-            var distance = Vector3.Distance(diff, transform.position);
+            triggerPos.y = transform.position.y;
+            var distance = Vector3.Distance(triggerPos, transform.position);
             if (distance <= MinDistanceToTrigger)
             {
                 targetTrigger.UseAction();
