@@ -22,7 +22,7 @@ public class PlayerMovement : MonoBehaviour
     {
         // Tap positions hit the y = 0 plane, then snap to the nearest NavMesh point within 1000
         // units.
-        Ray ray = Camera.main.ScreenPointToRay((Vector3)pointerPosition);
+        Ray ray = Camera.main.ScreenPointToRay(pointerPosition);
         Plane plane = new Plane(Vector3.up, Vector3.zero);
         float dist = 0f;
 
