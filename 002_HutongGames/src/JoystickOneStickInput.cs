@@ -50,16 +50,14 @@ public class JoystickOneStickInput : PlayerInputModule
             Hero.BeginThrow();
 
             // Celowanie do gracza.
-            var rot = AxisRotation;
-            var delta = rot * (inputVec * Hero.Settings.MaxThrowDistance);
+            var delta = AxisRotation * (inputVec * Hero.Settings.MaxThrowDistance);
 
             Hero.UpdateThrowTarget(Hero.transform.position + delta);
         }
         else if (Hero.IsThrowMode && !Hero.IsThrowing)
         {
             // Celowanie do gracza.
-            var rot = AxisRotation;
-            var delta = rot * (inputVec * Hero.Settings.MaxThrowDistance);
+            var delta = AxisRotation * (inputVec * Hero.Settings.MaxThrowDistance);
 
             Hero.UpdateThrowTarget(Hero.transform.position + delta);
 
@@ -90,11 +88,11 @@ public class JoystickOneStickInput : PlayerInputModule
             // Sprawdź, czy dojdzie do kolizji z czymś w kierunku wychylenia drążka i odpowiednio dostosuj długość wychylenia.
             if (Physics.Raycast(Hero.transform.position + Vector3.up * 0.5f, movement, out var hit, MovementSensitivity, 1 << ObstacleLayer))
             {
-                var dist = hit.point;
-                dist.y = 0;
+                var hitPoint = hit.point;
+                hitPoint.y = 0;
                 // Pulls the destination 0.3 units back from the hit so the hero stops short of the
                 // wall rather than inside it.
-                movement = dist - (movement.normalized * 0.3f) - Hero.transform.position;
+                movement = hitPoint - (movement.normalized * 0.3f) - Hero.transform.position;
             }
 
             Debug.DrawRay(Hero.transform.position + Vector3.up * 0.5f, movement);

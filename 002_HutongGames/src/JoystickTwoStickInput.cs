@@ -44,10 +44,10 @@ public class JoystickTwoStickInput : PlayerInputModule
             //Sprawdź, czy dojdzie do kolizji z czymś w kierunku wychylenia drążka i odpowiednio dostosuj długość wychylenia.
             if (Physics.Raycast(Hero.transform.position + Vector3.up * 0.5f, movement, out var hit, MovementSensitivity, 1 << ObstacleLayer))
             {
-                var dist = hit.point;
-                dist.y = 0f;
+                var hitPoint = hit.point;
+                hitPoint.y = 0f;
                 // Stops 0.3 units short of the obstacle hit point.
-                movement = dist - (movement.normalized * 0.3f) - Hero.transform.position;
+                movement = hitPoint - (movement.normalized * 0.3f) - Hero.transform.position;
             }
 
             Debug.DrawRay(Hero.transform.position + Vector3.up * 0.5f, movement);
@@ -62,8 +62,7 @@ public class JoystickTwoStickInput : PlayerInputModule
             var throwVec = new Vector3(GameInput.AxisInputTwo.x, 0f, GameInput.AxisInputTwo.y);
 
             // Celowanie do gracza.
-            var rot = AxisRotation;
-            var delta = rot * (throwVec * Hero.Settings.MaxThrowDistance);
+            var delta = AxisRotation * (throwVec * Hero.Settings.MaxThrowDistance);
             var magnitude = delta.magnitude;
             
             // Right stick above a tiny deadzone enters aim mode and keeps updating the target;
