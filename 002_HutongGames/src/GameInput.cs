@@ -660,9 +660,9 @@ public class GameInput : MonoBehaviour
             else if (touch1.phase == TouchPhase.Moved || touch2.phase == TouchPhase.Moved)
             {
                 float angle = Angle(touch1.position, touch2.position);
-                float rotationAngleDifferece = Mathf.DeltaAngle(previousAngle, angle);
+                float rotationAngleDifference = Mathf.DeltaAngle(previousAngle, angle);
 
-                RotateGesture(rotationAngleDifferece);
+                RotateGesture(rotationAngleDifference);
 
                 previousAngle = angle;
             }

@@ -93,14 +93,12 @@ public class SettingsMenu : MonoBehaviour
 
     private void JoystickSlider_ValueChanged(float v)
     {
-        int vi = Mathf.RoundToInt(v);
         int joystickInputType = v == 1 ? (int)PlayerInput.GetLeftJoystickInput() : (int)PlayerInput.GetRightJoystickInput();
         PlayerPrefs.SetInt("JOYSTICK_INPUT_TYPE", joystickInputType);
     }
 
     private void InputSlider_ValueChanged(float v)
     {
-        int vi = Mathf.RoundToInt(v);
         int playerInputType = v == 0 ? (int)PlayerInput.GetLeftBaseInput() : (int)PlayerInput.GetRightBaseInput();
         PlayerPrefs.SetInt("PLAYER_INPUT_TYPE", playerInputType);
     }
